@@ -41,42 +41,42 @@ internal partial class Module1
 	[FixedAddressValueTypeAttribute()]
 	internal static int lockDepth;
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CompareStrings(NativeCpp.CppValue* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* AssignFromWideString(NativeCpp.CppValue* p0, char* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void DestroyString(NativeCpp.CppValue* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CloneString(NativeCpp.CppValue* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoFileTimeNow(_FILETIME* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte* GetCharBuffer(NativeCpp.CppStringBase* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void ReleaseMemory(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void delete(void* p0);
@@ -85,838 +85,838 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* AllocateStringBuffer(NativeCpp.CppValue* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowInvalidArgException();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void InsertDwordAt(CDWordArray* p0, int p1, uint p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* AssignStringObject(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* AllocateRaw(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void InsertObjectAt(CObArray* p0, int p1, CObject* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* AllocateMemory(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CloneStringFrom(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CloneStringFromAnsi(NativeCpp.CppValue* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SetObjectAt(CObArray* p0, int p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, NativeCpp.CppStringBase* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int FindCharInString(NativeCpp.CppValue* p0, sbyte p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* ConcatStringAt(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void CopyBytesRange(NativeCpp.CppStringBase* p0, sbyte* p1, int p2, sbyte* p3, int p4);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CloneStringWithManager(NativeCpp.CppValue* p0, NativeCpp.IAtlStringMgr* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.IAtlStringMgr* GetStringManager(NativeCpp.CppValue* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CloneStringFromWide(NativeCpp.CppValue* p0, char* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeObjectArray(CObArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CObArray* ReturnObjectArray(CObArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeStringArray(CStringArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CStringArray* CreateStringArray(CStringArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int GetBlobLength(NativeCpp.CppStringBase* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint SysStringByteLen(char* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VariantClear(tagVARIANT* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int SystemTimeToFileTime(_SYSTEMTIME* p0, _FILETIME* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void GetSystemTime(_SYSTEMTIME* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void VariantInit(tagVARIANT* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* GlobalLock(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* GlobalAlloc(uint p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* GlobalFree(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void RemoveObjectRange(CObArray* p0, int p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint RegisterClipboardFormatA(sbyte* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CompareStringsNoCase(NativeCpp.CppValue* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void RemoveStringRange(CStringArray* p0, int p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SetStringAtGrow(CStringArray* p0, int p1, NativeCpp.CppValue* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, sbyte p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SetStringArraySize(CStringArray* p0, int p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* AssignFromAnsiString(NativeCpp.CppValue* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void SetCharAt(NativeCpp.CppStringBase* p0, int p1, sbyte p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int FindCharFrom(NativeCpp.CppValue* p0, sbyte p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* NormalizeString(NativeCpp.CppValue* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* CombineStrings(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int GetStringLength(sbyte* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int LookupStringKey(CMapStringToOb* p0, sbyte* p1, CObject** p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CObject** GetStringKeyValue(CMapStringToOb* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe __POSITION* FindListPosition(CObList* p0, CObject* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int LookupStringKeyName(CMapStringToOb* p0, sbyte* p1, sbyte** p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeObjectList(CObList* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeStringMap(CMapStringToOb* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CMapStringToOb* GetStringMapEntry(CMapStringToOb* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void RemoveAllListItems(CObList* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CObList* GetListNode(CObList* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int TryEnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppStringBase* InitStringData(NativeCpp.CppStringBase* p0, NativeCpp.IAtlStringMgr* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.IAtlStringMgr* AfxGetStringManager();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void ReleaseStringData(NativeCpp.CppStringBase* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoSetProxyBlanket(IUnknown* p0, uint p1, uint p2, char* p3, uint p4, uint p5, void* p6, uint p7);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VariantChangeType(tagVARIANT* p0, tagVARIANT* p1, ushort p2, ushort p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VariantCopy(tagVARIANT* p0, tagVARIANT* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, char* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte GetCharAt(NativeCpp.CppStringBase* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void RemoveDwordRange(CDWordArray* p0, int p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeDwordArray(CDWordArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CDWordArray* CreateDwordArray(CDWordArray* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int AfxIsValidAddress(void* p0, uint p1, int p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int SafeArrayGetElement(tagSAFEARRAY* p0, int* p1, void* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint SafeArrayGetElemsize(tagSAFEARRAY* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int strcpy_s(sbyte* p0, uint p1, sbyte* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RemovePointerKey(CMapPtrToPtr* p0, void* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void** GetPointerKeyValue(CMapPtrToPtr* p0, void* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int LookupPointerKey(CMapPtrToPtr* p0, void* p1, void** p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreePointerMap(CMapPtrToPtr* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CRuntimeClass* GetObjectRuntimeClass();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int IsObjectKindOf(CObject* p0, CRuntimeClass* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void GetNextPointerAssoc(CMapPtrToPtr* p0, __POSITION** p1, void** p2, void** p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CMapPtrToPtr* CreatePointerMap(CMapPtrToPtr* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CRuntimeClass* GetRuntimeClassInfo();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoQueryClientBlanket(uint* p0, uint* p1, char** p2, uint* p3, uint* p4, void** p5, uint* p6);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int CoImpersonateClient();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int _ftime64_s(__timeb64* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint FormatMessageA(uint p0, void* p1, uint p2, uint p3, sbyte* p4, uint p5, sbyte** p6);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void EnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe sbyte* GetStringBufferSized(NativeCpp.CppStringBase* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeMemory(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RpcStringFreeA(byte** p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoDisconnectObject(IUnknown* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void InsertStringAt(CStringArray* p0, int p1, NativeCpp.CppValue* p2, int p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int FileTimeToLocalFileTime(_FILETIME* p0, _FILETIME* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int FileTimeToSystemTime(_FILETIME* p0, _SYSTEMTIME* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int SystemTimeToVariantTime(_SYSTEMTIME* p0, double* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int VariantTimeToSystemTime(double p0, _SYSTEMTIME* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RemoveWordKey(CMapWordToPtr* p0, ushort p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int LookupWordKey(CMapWordToPtr* p0, ushort p1, void** p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void** GetWordKeyValue(CMapWordToPtr* p0, ushort p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void RemoveAllWordKeys(CMapWordToPtr* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void GetNextWordAssoc(CMapWordToPtr* p0, __POSITION** p1, ushort* p2, void** p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void FreeWordMap(CMapWordToPtr* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CMapWordToPtr* CreateWordMap(CMapWordToPtr* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowMemoryException();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void AfxThrowOleException(int p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe char* SysAllocStringByteLen(sbyte* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int DispatchMessageA(tagMSG* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int TranslateMessage(tagMSG* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int GetMessageA(tagMSG* p0, HWND__* p1, uint p2, uint p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int UpdateWindow(HWND__* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int ShowWindow(HWND__* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe HWND__* CreateWindowExA(uint p0, sbyte* p1, sbyte* p2, uint p3, int p4, int p5, int p6, int p7, HWND__* p8, HMENU__* p9, HINSTANCE__* p10, void* p11);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe ushort RegisterClassExA(tagWNDCLASSEXA* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int DefWindowProcA(HWND__* p0, uint p1, uint p2, int p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int KillTimer(HWND__* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int PulseEvent(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public static extern unsafe bool IsStringEmpty(NativeCpp.CppStringBase* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void LeaveCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int AccessCheck(void* p0, void* p1, uint p2, _GENERIC_MAPPING* p3, _PRIVILEGE_SET* p4, uint* p5, uint* p6, int* p7);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void MapGenericMask(uint* p0, _GENERIC_MAPPING* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint BuildSecurityDescriptorA(_TRUSTEE_A* p0, _TRUSTEE_A* p1, uint p2, _EXPLICIT_ACCESS_A* p3, uint p4, _EXPLICIT_ACCESS_A* p5, void* p6, uint* p7, void** p8);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void BuildTrusteeWithNameA(_TRUSTEE_A* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* LocalFree(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* GetCurrentThread();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int OpenThreadToken(void* p0, uint p1, int p2, void** p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int wcstombs_s(uint* p0, sbyte* p1, uint p2, char* p3, uint p4);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* malloc(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RpcBindingFree(void** p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RpcStringBindingParseA(byte* p0, byte** p1, byte** p2, byte** p3, byte** p4, byte** p5);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RpcBindingToStringBindingA(void* p0, byte** p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RpcBindingServerFromClient(void* p0, void** p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int _ismbcdigit(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int toupper(int p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int wcscpy_s(char* p0, uint p1, char* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int strncpy_s(sbyte* p0, uint p1, sbyte* p2, uint p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern uint GetLastError();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int __CxxQueryExceptionSize();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int __CxxDetectRethrow(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe uint WaitForSingleObject(void* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int InterlockedIncrement(int* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void CoUninitialize();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RunAppExitInstance(CWinApp* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int CoRevokeClassObject(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CloseHandle(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void Sleep(uint p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RunAppInitInstance(CWinApp* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* CreateEventA(_SECURITY_ATTRIBUTES* p0, int p1, int p2, sbyte* p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int InterlockedDecrement(int* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void DestroyApp(CWinApp* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe CWinApp* ConstructApp(CWinApp* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int wcsncpy_s(char* p0, uint p1, char* p2, uint p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoCreateInstance(_GUID* p0, IUnknown* p1, uint p2, _GUID* p3, void** p4);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RegDeleteKeyA(HKEY__* p0, sbyte* p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RegOpenKeyExA(HKEY__* p0, sbyte* p1, uint p2, uint p3, HKEY__** p4);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RegCloseKey(HKEY__* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RegSetValueExA(HKEY__* p0, sbyte* p1, uint p2, uint p3, byte* p4, uint p5);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int RegCreateKeyExA(HKEY__* p0, sbyte* p1, uint p2, sbyte* p3, uint p4, uint p5, _SECURITY_ATTRIBUTES* p6, HKEY__** p7, uint* p8);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int PostMessageA(HWND__* p0, uint p1, uint p2, int p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoRegisterClassObject(_GUID* p0, IUnknown* p1, uint p2, uint p3, uint* p4);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoGetMalloc(uint p0, IMalloc** p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoInitializeSecurity(void* p0, int p1, tagSOLE_AUTHENTICATION_SERVICE* p2, void* p3, uint p4, uint p5, void* p6, uint p7, void* p8);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoInitializeEx(void* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CoInitialize(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int SetSecurityDescriptorDacl(void* p0, int p1, _ACL* p2, int p3);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int InitializeSecurityDescriptor(void* p0, uint p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int CancelWaitableTimer(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe long _time64(long* p0);
@@ -925,12 +925,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int InternalDllMain(HINSTANCE__* p0, uint p1, void* p2);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int AfxIsModuleDll();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe HINSTANCE__* AfxGetInstanceHandleHelper();
@@ -943,7 +943,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* _getFiberPtrId();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void _amsg_exit(int p0);
@@ -952,57 +952,57 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void __security_init_cookie();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ThrowModuleLoadException(string p0, Exception p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ThrowModuleLoadException(string p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ReportModuleFailure();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void ThrowModuleUnloadException(Exception p0, Exception p1);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void RegisterDomainUnload(EventHandler p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void _cexit();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void terminate();
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* _encode_pointer(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* _decode_pointer(void* p0);
 
-	[DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* _encoded_null();
