@@ -185,8 +185,8 @@ void DeleteCriticalSection(void *cs)
 
 /* A pointer that the project reads from a 4-byte slot as 8 bytes carries the next slot in its high half: as a 32-bit
    host would, these take the low half, since every object lives in the arena. */
-int InterlockedIncrement(int *p) { return __atomic_add_fetch((int *)PTR(p), 1, __ATOMIC_SEQ_CST); }
-int InterlockedDecrement(int *p) { return __atomic_sub_fetch((int *)PTR(p), 1, __ATOMIC_SEQ_CST); }
+int InterlockedIncrement(int *p) { return __atomic_add_fetch((int *)PTR((uintptr_t)p), 1, __ATOMIC_SEQ_CST); }
+int InterlockedDecrement(int *p) { return __atomic_sub_fetch((int *)PTR((uintptr_t)p), 1, __ATOMIC_SEQ_CST); }
 
 /* OLE automation: a BSTR is 16-bit chars after a 4-byte byte length; VARIANT is 16 bytes, vt at 0, value at 8. */
 uint16_t *SysAllocStringByteLen(const char *text, uint32_t length)

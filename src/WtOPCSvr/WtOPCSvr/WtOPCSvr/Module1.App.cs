@@ -42,7 +42,7 @@ internal partial class Module1
 		*((int*)app + 61) = 1;
 		if (*((int*)app + 84) != 0)
 		{
-			CoInitializeSecurity(null, -1, null, null, 2u, (uint)(*((int*)app + 86)), null, 0u, null);
+			CoInitializeSecurity(null, -1, null, null, 0u, (uint)(*((int*)app + 86)), null, 0u, null);
 		}
 		UseAppCallbackForServerupdate = ((ServerRate == 0) ? 1 : 0);
 		*((int*)app + 73) = (int)((ServerRate < 10) ? 10u : ServerRate);

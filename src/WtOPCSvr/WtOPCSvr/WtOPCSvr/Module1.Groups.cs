@@ -357,26 +357,26 @@ internal partial class Module1
 
 	internal static unsafe void UpdateServerClientItem(CWTOPCsvrApp* self, void* clientHandle, void* itemHandle, tagVARIANT Value, ushort Quality, _FILETIME timestamp)
 	{
-		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
-		COPCGroup* group = null;
-		COPCItem* item = FindClientItem(self, clientHandle, itemHandle, &group);
-		if (item != null)
-		{
-			VariantCopy((tagVARIANT*)((nint)item + 48), &Value);
-			*(ushort*)((nint)item + 88) = Quality;
-			*(_FILETIME*)((nint)item + 80) = timestamp;
-			MarkItemChanged(group, item);
-		}
-		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
+		ChangeClientItem(self, clientHandle, itemHandle, &Value, Quality, timestamp);
 	}
 
 	internal static unsafe void UpdateServerClientItemTimeStamp(CWTOPCsvrApp* self, void* clientHandle, void* itemHandle, _FILETIME timestamp)
+	{
+		ChangeClientItem(self, clientHandle, itemHandle, null, -1, timestamp);
+	}
+
+	internal static unsafe void ChangeClientItem(CWTOPCsvrApp* self, void* clientHandle, void* itemHandle, tagVARIANT* pValue, int Quality, _FILETIME timestamp)
 	{
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		COPCGroup* group = null;
 		COPCItem* item = FindClientItem(self, clientHandle, itemHandle, &group);
 		if (item != null)
 		{
+			if (pValue != null)
+			{
+				VariantCopy((tagVARIANT*)((nint)item + 48), pValue);
+				*(ushort*)((nint)item + 88) = (ushort)Quality;
+			}
 			*(_FILETIME*)((nint)item + 80) = timestamp;
 			MarkItemChanged(group, item);
 		}

@@ -113,6 +113,7 @@ internal partial class Module1
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
 		CIOPCServer* serverInterface = (CIOPCServer*)(*((int*)self + 1));
 		DeleteGroups((CObArray*)((nint)self + 148));
+		FreeObjectArray((CObArray*)((nint)self + 148));
 		DeleteGroups((CObArray*)((nint)serverInterface + 8));
 		CObArray* subscriptions = (CObArray*)((nint)self + 168);
 		for (int index = 0; index < GetObjectCount(subscriptions); index++)
@@ -138,7 +139,6 @@ internal partial class Module1
 			EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)group + 276));
 			DeleteGroup(group, 1u);
 		}
-		FreeObjectArray(groups);
 	}
 
 	internal static unsafe void DisposeServer(COPCServer* self)

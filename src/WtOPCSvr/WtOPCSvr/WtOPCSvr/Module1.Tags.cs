@@ -123,41 +123,37 @@ internal partial class Module1
 
 	internal static unsafe int UpdateServerTagQuality(CWTOPCsvrApp* self, void* TagHandle, ushort Quality, _FILETIME timestamp)
 	{
-		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
-		int found = FindServerTag(self, TagHandle);
-		if (found >= 0)
-		{
-			*(ushort*)((nint)TagHandle + 8) = Quality;
-			ChangeServerTag(self, TagHandle, timestamp);
-		}
-		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
-		return (found >= 0) ? 1 : 0;
+		return ChangeServerTag(self, TagHandle, Quality, timestamp);
 	}
 
 	internal static unsafe int UpdateServerTagTimeStamp(CWTOPCsvrApp* self, void* TagHandle, _FILETIME timestamp)
 	{
+		return ChangeServerTag(self, TagHandle, -1, timestamp);
+	}
+
+	internal static unsafe int ChangeServerTag(CWTOPCsvrApp* self, void* TagHandle, int Quality, _FILETIME timestamp)
+	{
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		int found = FindServerTag(self, TagHandle);
 		if (found >= 0)
 		{
-			ChangeServerTag(self, TagHandle, timestamp);
+			if (Quality >= 0)
+			{
+				*(ushort*)((nint)TagHandle + 8) = (ushort)Quality;
+			}
+			*(_FILETIME*)((nint)TagHandle + 12) = timestamp;
+			if (*((int*)self + 68) > 0)
+			{
+				*((int*)TagHandle + 7) = 1;
+				*((int*)self + 152) = *((int*)self + 152) + 1;
+			}
+			else
+			{
+				ForEachServerItem(self, TagHandle, &HandOnTagChange);
+			}
 		}
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		return (found >= 0) ? 1 : 0;
-	}
-
-	internal static unsafe void ChangeServerTag(CWTOPCsvrApp* self, void* TagHandle, _FILETIME timestamp)
-	{
-		*(_FILETIME*)((nint)TagHandle + 12) = timestamp;
-		if (*((int*)self + 68) > 0)
-		{
-			*((int*)TagHandle + 7) = 1;
-			*((int*)self + 152) = *((int*)self + 152) + 1;
-		}
-		else
-		{
-			ForEachServerItem(self, TagHandle, &HandOnTagChange);
-		}
 	}
 
 	internal static unsafe void HandOnTagChange(COPCGroup* group, COPCItem* item)

@@ -1,23 +1,32 @@
 // Native types of WtOPCSvr, as the C++/CLI compiler emits them: empty value types of their 32-bit size.
 // Byte offsets in use (every pointer field is a 4-byte slot):
-// CWTOPCsvrApp: 0 CWinApp (ConstructApp); 164 locale ID; 168 force refresh; 236 branch qualifier; 244 COM initialised;
-//   248 CRITICAL_SECTION; 272 update batch nesting; 276 server access count; 280 LockServer count; 292 server rate;
-//   296 CString vendor info; 308 server state; 324 client connections; 336 NT security; 340 private security;
-//   344 minimum impersonation level; 584, 608 batch counters (608 pending updates); 640 hashing;
+// CWTOPCsvrApp: 0 CWinApp (ConstructApp: 4 app name); 164 locale ID; 168 force refresh; 236 branch qualifier;
+//   244 COM initialised; 248 CRITICAL_SECTION; 272 update batch nesting; 276 server access count; 280 LockServer count;
+//   292 server rate; 296 CString vendor info; 308 server state; 324 client connections; 336 NT security;
+//   340 private security; 344 minimum impersonation level; 584, 608 batch counters (608 pending updates); 640 hashing;
 //   644 CObArray of COPCServer; 664 CObArray of CProcessTag.
 // CWTOPCsvrLock: 0 critical section; 4 access count pointer; 8 depth. OPCClassFactory: 0 vtable; 4 reference count.
-// COPCServer: 112 CIOPCSvrConnectionContainer; 148 CObArray of COPCGroup; 168 CObArray of COPCEventSubscription.
-// COPCGroup: 12 reference count; 24 removal pending; 32 update rate; 36 ms since update; 40 ms since callback;
-//   44 percent deadband; 56 active; 64 server handle; 276 CRITICAL_SECTION; 324 transaction ID; 328 CObArray of COPCItem;
-//   348 changed items; 352 keep-alive ms; 376 CIOPCDataObject; 380 CIOPCGroupConnectionContainer.
+// CProcessTag: 4 CString name; 8 quality; 12 FILETIME stamp; 20 writable; 24 suspended; 28 change pending in a batch;
+//   64 VARIANT value; 148 + 12 L level alarm L = 1..4 {limit, enabled, severity}; 160, 164, 168 Boolean alarm.
+// COPCServer: 4 CIOPCServer; 8 CIOPCCommon; 12 CIOPCSecurityNT; 16 CIOPCSecurityPrivate; 20 CIOPCEventServer;
+//   24 CString user ID; 28 CString password; 32 last group handle; 36 last subscription handle;
+//   112 CIOPCSvrConnectionContainer; 148 CObArray of COPCGroup; 168 CObArray of COPCEventSubscription.
+// COPCGroup: 4 COPCServer; 8 CString name; 12 reference count; 16 client handle; 20 CIOPCItemMgt; 24 removal pending;
+//   28 CIOPCGroupStateMgt; 32 update rate; 36 ms since update; 40 ms since callback; 44 float percent deadband;
+//   48 CIOPCASyncIO2; 52 time bias; 56 active; 60 LCID; 64 server handle; 276 CRITICAL_SECTION; 324 transaction ID;
+//   328 CObArray of COPCItem; 348 changed items; 352 keep-alive ms; 376 CIOPCDataObject;
+//   380 CIOPCGroupConnectionContainer.
 // COPCItem: 4 server handle; 8 client handle; 12 CString item ID; 16 CString access path; 36 canonical VT;
-//   38 requested VT; 40 active; 112 access rights.
-// CProcessTag: 64 VARIANT value; 148 + 12 L level alarm L = 1..4 {limit, enabled, severity}; 160, 164, 168 Boolean alarm.
+//   38 requested VT; 40 active; 44 CProcessTag; 48 VARIANT value; 64 VARIANT last reported; 80 FILETIME stamp;
+//   88 quality; 92 changed; 112 access rights.
 // Interface objects: 0 vtable; 4 owner. CIOPCServer: 8 CObArray of forced-removed groups.
-// Connection containers: 8 connection point. CIOPCGroupConnectionPoint: 4 enabled; 12 active.
-// CIOPCDataObject: 8, 12 advise connections; 16 flag. CIOPCSvrConnectionPtEnumerator: 12 index.
-// COPCEventSubscription: 32 CIOPCEventConnectionContainer. CAsyncRequest: 4 kind; 8 cancelled.
-// CCharPointerMemoryFreeOnDestruction: 0 data block; 4 values; 8 count. CEventProcessAreaNode: 8 next.
+// Connection containers: 8 connection point. CIOPCGroupConnectionPoint: 4 enabled; 8 COPCGroup; 12 active; 16 sink.
+// CIOPCSvrConnectionPoint and CIOPCEventConnectionPoint: 4 owner; 8 sink.
+// CIOPCDataObject: 4 COPCGroup; 8, 12 advise connections; 16 flag. CIOPCSvrConnectionPtEnumerator: 12 index.
+// COPCEventSubscription: 4 COPCServer; 8 active; 12 client handle; 16 server handle; 20 CIOPCEventSubscriptionMgt;
+//   24 buffer time; 28 maximum size; 32 CIOPCEventConnectionContainer. COPCEventNotification: 4 ONEVENTSTRUCT.
+// CAsyncRequest: 4 kind; 8 cancelled. CCharPointerMemoryFreeOnDestruction: 0 data block; 4 values; 8 count.
+// CEventProcessAreaNode: 8 next. AFX_MSGMAP: 0 base map; 4 entries.
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
