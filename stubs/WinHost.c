@@ -79,10 +79,7 @@ static char *arena_strdup(const char *s)
 }
 
 void *AllocateMemory(uint32_t size) { return arena_alloc(size); }
-void *AllocateRaw(uint32_t size) { return arena_alloc(size); }
-void *malloc(size_t size) { return arena_alloc(size); }
 void delete(void *p) { arena_free(p); }
-void FreeMemory(void *p) { arena_free(p); }
 void *CoTaskMemAlloc(uint32_t size) { return arena_alloc(size); }
 int AfxIsValidAddress(void *p, uint32_t size, int writable) { return p != NULL; }
 
@@ -248,8 +245,7 @@ static struct {
 static uint32_t next_cookie = 1;
 static pthread_mutex_t com_lock = PTHREAD_MUTEX_INITIALIZER;
 
-int CoInitialize(void *reserved) { return __atomic_add_fetch(&com_initialised, 1, __ATOMIC_SEQ_CST) > 1; }
-int CoInitializeEx(void *reserved, uint32_t model) { return CoInitialize(reserved); }
+int CoInitializeEx(void *reserved, uint32_t model) { return __atomic_add_fetch(&com_initialised, 1, __ATOMIC_SEQ_CST) > 1; }
 void CoUninitialize(void) { __atomic_sub_fetch(&com_initialised, 1, __ATOMIC_SEQ_CST); }
 
 int CoInitializeSecurity(void *sd, int count, void *services, void *reserved, uint32_t authn, uint32_t imp, void *list, uint32_t caps, void *reserved3)
@@ -504,7 +500,7 @@ static int find_key(const char *path)
 	return -1;
 }
 
-static int open_key(void *parent, const char *sub, int create, void **result, uint32_t *disposition)
+int RegCreateKeyExA(void *parent, const char *sub, uint32_t reserved, const char *cls, uint32_t options, uint32_t sam, void *sa, void **result, uint32_t *disposition)
 {
 	hkey *key = arena_alloc(sizeof *key);
 	if (!key_path(parent, sub, key->path)) {
@@ -512,28 +508,18 @@ static int open_key(void *parent, const char *sub, int create, void **result, ui
 		return 6;
 	}
 	pthread_mutex_lock(&reg_lock);
-	int found = find_key(key->path), slot_index = found < 0 && create ? find_key("") : found;
+	int found = find_key(key->path), slot_index = found < 0 ? find_key("") : found;
 	if (found < 0 && slot_index >= 0)
 		strcpy(reg_keys[slot_index], key->path);
 	pthread_mutex_unlock(&reg_lock);
 	if (slot_index < 0) {
 		arena_free(key);
-		return create ? 1450 : 2;
+		return 1450;
 	}
 	if (disposition)
 		*disposition = found < 0 ? 1 : 2;
 	*result = key;
 	return 0;
-}
-
-int RegCreateKeyExA(void *parent, const char *sub, uint32_t reserved, const char *cls, uint32_t options, uint32_t sam, void *sa, void **result, uint32_t *disposition)
-{
-	return open_key(parent, sub, 1, result, disposition);
-}
-
-int RegOpenKeyExA(void *parent, const char *sub, uint32_t options, uint32_t sam, void **result)
-{
-	return open_key(parent, sub, 0, result, NULL);
 }
 
 int RegSetValueExA(hkey *key, const char *name, uint32_t reserved, uint32_t type, const unsigned char *data, uint32_t size)
@@ -566,23 +552,6 @@ int RegSetValueExA(hkey *key, const char *name, uint32_t reserved, uint32_t type
 	}
 	pthread_mutex_unlock(&reg_lock);
 	return free_index >= 0 ? 0 : 1450;
-}
-
-int RegDeleteKeyA(void *parent, const char *sub)
-{
-	char path[512];
-	if (!key_path(parent, sub, path))
-		return 6;
-	pthread_mutex_lock(&reg_lock);
-	int found = find_key(path);
-	if (found >= 0) {
-		reg_keys[found][0] = 0;
-		for (int i = 0; i < 256; i++)
-			if (strcasecmp(reg_values[i].path, path) == 0)
-				reg_values[i].path[0] = 0;
-	}
-	pthread_mutex_unlock(&reg_lock);
-	return found >= 0 ? 0 : 2;
 }
 
 int RegCloseKey(hkey *key)
