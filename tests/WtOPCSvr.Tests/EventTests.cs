@@ -45,15 +45,17 @@ public unsafe class EventTests
 	[Fact]
 	public void MessageToOneSubscriptionCarriesTheRefreshFlags()
 	{
-		COPCServer* server = Client.Connect();
+		COPCServer* firstServer = Client.Connect();
+		COPCServer* secondServer = Client.Connect();
 		uint first;
 		uint second;
-		IUnknown* firstSink = Subscribe(server, 1, 21u, &first);
-		IUnknown* secondSink = Subscribe(server, 1, 22u, &second);
+		IUnknown* firstSink = Subscribe(firstServer, 1, 21u, &first);
+		IUnknown* secondSink = Subscribe(secondServer, 1, 22u, &second);
 		Assert.Equal(1, Module1.UserAEMessageEx2(second, Message("Pump2", "Stopped", 300u), 1, 1));
 		Assert.Equal("", Client.Log(firstSink));
 		Assert.Equal("OnEvent;22;1;1,1;Pump2,Stopped,300\n", Client.Log(secondSink));
-		Module1.DeleteServer(server, 1u);
+		Module1.DeleteServer(firstServer, 1u);
+		Module1.DeleteServer(secondServer, 1u);
 	}
 
 	[Fact]

@@ -30,8 +30,8 @@ internal partial class Module1
 			return -2147467262;
 		}
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
-		*((int*)server + 9) = *((int*)server + 9) + 1;
-		*((int*)subscription + 4) = *((int*)server + 9);
+		*((int*)app + 71) = *((int*)app + 71) + 1;
+		*((int*)subscription + 4) = *((int*)app + 71);
 		AddServerSubscription(server, subscription);
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
 		*pdwRevisedBufferTime = dwBufferTime;

@@ -2,14 +2,15 @@
 // Byte offsets in use (every pointer field is a 4-byte slot):
 // CWTOPCsvrApp: 0 CWinApp (ConstructApp: 4 app name); 164 locale ID; 168 force refresh; 236 branch qualifier;
 //   244 COM initialised; 248 CRITICAL_SECTION; 272 update batch nesting; 276 server access count; 280 LockServer count;
-//   292 server rate; 296 CString vendor info; 308 server state; 324 client connections; 336 NT security;
-//   340 private security; 344 minimum impersonation level; 584, 608 batch counters (608 pending updates); 640 hashing;
-//   644 CObArray of COPCServer; 664 CObArray of CProcessTag.
+//   284 last event subscription handle; 292 server rate; 296 CString vendor info; 308 server state;
+//   324 client connections; 336 NT security; 340 private security; 344 minimum impersonation level;
+//   584, 608 batch counters (608 pending updates); 640 hashing; 644 CObArray of COPCServer;
+//   664 CObArray of CProcessTag.
 // CWTOPCsvrLock: 0 critical section; 4 access count pointer; 8 depth. OPCClassFactory: 0 vtable; 4 reference count.
 // CProcessTag: 4 CString name; 8 quality; 12 FILETIME stamp; 20 writable; 24 suspended; 28 change pending in a batch;
 //   64 VARIANT value; 148 + 12 L level alarm L = 1..4 {limit, enabled, severity}; 160, 164, 168 Boolean alarm.
 // COPCServer: 4 CIOPCServer; 8 CIOPCCommon; 12 CIOPCSecurityNT; 16 CIOPCSecurityPrivate; 20 CIOPCEventServer;
-//   24 CString user ID; 28 CString password; 32 last group handle; 36 last subscription handle;
+//   24 CString user ID; 28 CString password; 32 last group handle;
 //   112 CIOPCSvrConnectionContainer; 148 CObArray of COPCGroup; 168 CObArray of COPCEventSubscription.
 // COPCGroup: 4 COPCServer; 8 CString name; 12 reference count; 16 client handle; 20 CIOPCItemMgt; 24 removal pending;
 //   28 CIOPCGroupStateMgt; 32 update rate; 36 ms since update; 40 ms since callback; 44 float percent deadband;
