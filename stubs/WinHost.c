@@ -3,7 +3,7 @@
  * C runtime) and for the OPC client that it serves. It holds only the entry points that the project's code calls,
  * under the rules of DESIGN.md: all native memory comes from one arena below 2 GB, and objects have 32-bit layouts
  * (every pointer field a 4-byte slot). It is not Windows: windows are message queues, the registry lives in memory,
- * and a client sink writes each callback as one line of text.
+ * and a client sink writes each callback as one line of text and is freed at its last Release.
  */
 #define _GNU_SOURCE
 #include <pthread.h>
@@ -566,6 +566,7 @@ typedef struct {
 	pthread_mutex_t lock;
 	char *log;
 	size_t length, capacity;
+	int references;
 } sink;
 
 static void sink_write(sink *s, const char *format, ...)
@@ -621,7 +622,21 @@ sink *CreateOpcClientSink(void)
 	sink *s = arena_alloc(sizeof *s);
 	pthread_mutex_init(&s->lock, NULL);
 	s->log = arena_strdup("");
+	s->references = 1;
 	return s;
+}
+
+uint32_t AddRef(sink *s) { return (uint32_t)__atomic_add_fetch(&s->references, 1, __ATOMIC_SEQ_CST); }
+
+uint32_t Release(sink *s)
+{
+	int left = __atomic_sub_fetch(&s->references, 1, __ATOMIC_SEQ_CST);
+	if (left == 0) {
+		pthread_mutex_destroy(&s->lock);
+		arena_free(s->log);
+		arena_free(s);
+	}
+	return (uint32_t)left;
 }
 
 const char *GetOpcClientSinkLog(sink *s)

@@ -82,6 +82,9 @@ public unsafe class AppTests
 		Assert.False(Match("tank.level", "TANK*", 1));
 		Assert.True(Match("tank.level", "TANK*", 0));
 		Assert.True(Match("pumpB", "PUMP[a-c]", 0));
+		Assert.False(Match("Pump3", "Pump[12\0", 1));
+		Assert.False(Match("Pump3", "Pump[!12\0", 1));
+		Assert.False(Match("Pump3", "Pump[3\0", 1));
 	}
 
 	[Fact]

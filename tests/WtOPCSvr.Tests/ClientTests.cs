@@ -72,9 +72,12 @@ public unsafe class ClientTests
 		uint cookie;
 		Assert.Equal(0, Module1.AdviseSvrConnection(connectionPoint, sink, &cookie));
 		Assert.Equal(-2147220991, Module1.AdviseSvrConnection(connectionPoint, other, &cookie));
+		Module1.Release(sink);
+		IUnknown* later = Client.CreateOpcClientSink();
 		Module1.RequestDisconnect();
 		Assert.Equal("ShutdownRequest;The server is shutting down\n", Client.Log(sink));
 		Assert.Equal("", Client.Log(other));
+		Assert.Equal("", Client.Log(later));
 		Module1.DeleteServer(advised, 1u);
 		Module1.DeleteServer(silent, 1u);
 	}

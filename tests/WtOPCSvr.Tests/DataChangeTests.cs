@@ -36,8 +36,11 @@ public unsafe class DataChangeTests
 		Client.Tag("data.refresh3", 3);
 		COPCServer* server = Client.Connect();
 		IUnknown* sink = Subscribe(server, "data.refresh1", "data.refresh2", "data.refresh3");
+		Module1.Release(sink);
+		IUnknown* later = Client.CreateOpcClientSink();
 		Module1.RefreshAllClients();
 		Assert.Contains("OnDataChange;77;3;1,1,192;2,2,192;3,3,192\n", Client.Log(sink));
+		Assert.Equal("", Client.Log(later));
 		Module1.RemoveTag(removed);
 		Module1.RefreshAllClients();
 		Assert.EndsWith("OnDataChange;77;2;1,1,192;3,3,192\n", Client.Log(sink));

@@ -36,9 +36,12 @@ public unsafe class EventTests
 		uint handle;
 		IUnknown* active = Subscribe(server, 1, 11u, &handle);
 		IUnknown* inactive = Subscribe(server, 0, 12u, &handle);
+		Module1.Release(active);
+		IUnknown* later = Client.CreateOpcClientSink();
 		Assert.Equal(1, Module1.UserAEMessageEx(Message("Tank1", "Level high", 700u)));
 		Assert.Equal("OnEvent;11;1;0,0;Tank1,Level high,700\n", Client.Log(active));
 		Assert.Equal("", Client.Log(inactive));
+		Assert.Equal("", Client.Log(later));
 		Module1.DeleteServer(server, 1u);
 	}
 

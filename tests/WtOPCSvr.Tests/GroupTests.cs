@@ -83,6 +83,7 @@ public unsafe class GroupTests
 		Module1.GetAsyncEnabled((CIOPCASyncIO2*)asyncIo, &enabled);
 		Assert.Equal(1, enabled);
 		Module1.DeleteServer(server, 1u);
+		Assert.Equal(0u, Module1.Release(sink));
 	}
 
 	[Fact]

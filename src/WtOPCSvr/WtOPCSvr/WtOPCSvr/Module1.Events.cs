@@ -45,6 +45,7 @@ internal partial class Module1
 		{
 			return -2147220991;
 		}
+		AddRef(pUnkSink);
 		*((int*)self + 2) = (int)pUnkSink;
 		*pdwCookie = 1u;
 		return 0;
@@ -107,6 +108,10 @@ internal partial class Module1
 
 	internal static unsafe void DestroyEventConnectionPoint(CIOPCEventConnectionPoint* self)
 	{
+		if (*((int*)self + 2) != 0)
+		{
+			Release((IUnknown*)(*((int*)self + 2)));
+		}
 	}
 
 	internal static unsafe void DestroyEventConnectionPtEnumerator(CIOPCEventConnectionPtEnumerator* self)

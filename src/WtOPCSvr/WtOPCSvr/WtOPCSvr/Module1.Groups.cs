@@ -182,6 +182,7 @@ internal partial class Module1
 
 	internal static unsafe void DestroyGroupConnectionPoint(CIOPCGroupConnectionPoint* self)
 	{
+		ReleaseGroupConnectionPoint(self);
 	}
 
 	internal static unsafe void DestroyGroupConnectionPtEnumerator(CIOPCGroupConnectionPtEnumerator* self)
@@ -208,12 +209,15 @@ internal partial class Module1
 		{
 			int* definition = (int*)((nint)pItemArray + index * 28);
 			COPCItem* item = (COPCItem*)AllocateMemory(120u);
+			VariantInit((tagVARIANT*)((nint)item + 48));
+			VariantInit((tagVARIANT*)((nint)item + 64));
 			CloneString((NativeCpp.CppValue*)((nint)item + 12));
 			CloneString((NativeCpp.CppValue*)((nint)item + 16));
 			AssignFromWideString((NativeCpp.CppValue*)((nint)item + 12), (char*)definition[1]);
 			AssignFromWideString((NativeCpp.CppValue*)((nint)item + 16), (char*)definition[0]);
 			CProcessTag* tag = FindTagByName(app, GetCharBuffer((NativeCpp.CppStringBase*)((nint)item + 12)));
 			int* result = results + index * 5;
+			result[0] = result[1] = result[2] = result[3] = result[4] = 0;
 			if (tag == null)
 			{
 				DeleteItem(item);
@@ -264,6 +268,7 @@ internal partial class Module1
 		{
 			return -2147220991;
 		}
+		AddRef(pUnkSink);
 		*((int*)self + 4) = (int)pUnkSink;
 		*((int*)self + 3) = 1;
 		*pdwCookie = 1u;
@@ -272,6 +277,10 @@ internal partial class Module1
 
 	internal static unsafe void ReleaseGroupConnectionPoint(CIOPCGroupConnectionPoint* self)
 	{
+		if (*((int*)self + 4) != 0)
+		{
+			Release((IUnknown*)(*((int*)self + 4)));
+		}
 		*((int*)self + 4) = 0;
 		*((int*)self + 3) = 0;
 	}
@@ -318,7 +327,9 @@ internal partial class Module1
 				continue;
 			}
 			clientHandles[count] = (uint)(*((int*)item + 2));
+			VariantInit(values + count);
 			VariantCopy(values + count, (tagVARIANT*)((nint)item + 48));
+			errors[count] = 0;
 			qualities[count] = *(ushort*)((nint)item + 88);
 			stamps[count] = *(_FILETIME*)((nint)item + 80);
 			if ((qualities[count] & 0xC0) != 0xC0)

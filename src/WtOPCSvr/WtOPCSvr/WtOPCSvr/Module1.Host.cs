@@ -36,4 +36,14 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int ShutdownRequest(IUnknown* p0, char* p1);
+
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern unsafe uint AddRef(IUnknown* p0);
+
+	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern unsafe uint Release(IUnknown* p0);
 }

@@ -225,6 +225,7 @@ internal partial class Module1
 		{
 			return -2147220991;
 		}
+		AddRef(pUnkSink);
 		*((int*)self + 2) = (int)pUnkSink;
 		*pdwCookie = 1u;
 		return 0;
@@ -232,6 +233,10 @@ internal partial class Module1
 
 	internal static unsafe void DisposeSvrConnectionPoint(CIOPCSvrConnectionPoint* self)
 	{
+		if (*((int*)self + 2) != 0)
+		{
+			Release((IUnknown*)(*((int*)self + 2)));
+		}
 		*((int*)self + 2) = 0;
 	}
 

@@ -73,30 +73,41 @@ internal partial class Module1
 
 	internal static unsafe int SuspendServerTagUpdates(CWTOPCsvrApp* self, void* TagHandle, int OnOff)
 	{
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		if (FindServerTag(self, TagHandle) < 0)
 		{
+			LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 			return 0;
 		}
 		*((int*)TagHandle + 6) = OnOff;
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		return 1;
 	}
 
 	internal static unsafe int SetServerItemLevelAlarm(CWTOPCsvrApp* self, void* TagHandle, int LevelID, float Limit, uint Severity, int Enabled)
 	{
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		if (FindServerTag(self, TagHandle) < 0)
 		{
+			LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 			return 0;
 		}
-		return SetTagLevelAlarm((CProcessTag*)TagHandle, LevelID, Limit, Severity, Enabled);
+		int result = SetTagLevelAlarm((CProcessTag*)TagHandle, LevelID, Limit, Severity, Enabled);
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
+		return result;
 	}
 
 	internal static unsafe int GetServerItemLevelAlarm(CWTOPCsvrApp* self, void* TagHandle, int LevelID, float* pLimit, uint* pSeverity, int* pEnabled)
 	{
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		if (FindServerTag(self, TagHandle) < 0)
 		{
+			LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 			return 0;
 		}
-		return GetTagLevelAlarm((CProcessTag*)TagHandle, LevelID, pLimit, pSeverity, pEnabled);
+		int result = GetTagLevelAlarm((CProcessTag*)TagHandle, LevelID, pLimit, pSeverity, pEnabled);
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
+		return result;
 	}
 
 	internal static unsafe void ForEachServerItem(CWTOPCsvrApp* self, void* TagHandle, delegate*<COPCGroup*, COPCItem*, void> action)

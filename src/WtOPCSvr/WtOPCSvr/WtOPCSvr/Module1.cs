@@ -3206,7 +3206,11 @@ internal partial class Module1
 					{
 						current = (sbyte)ConvertCase(*Pattern, bCaseSensitive);
 						Pattern++;
-						if (current == 0 || current == 93)
+						if (current == 0)
+						{
+							return 0;
+						}
+						if (current == 93)
 						{
 							break;
 						}
@@ -3236,7 +3240,7 @@ internal partial class Module1
 					Pattern++;
 					if (current == 0)
 					{
-						break;
+						return 0;
 					}
 					if (current == 93)
 					{
@@ -3261,6 +3265,10 @@ internal partial class Module1
 				{
 					current = *Pattern;
 					Pattern++;
+				}
+				if (current == 0)
+				{
+					return 0;
 				}
 				continue;
 			}
