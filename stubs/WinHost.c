@@ -1,9 +1,9 @@
 /*
  * WinHost.c: a plain stand-in, for Linux, for the host that WtOPCSvr runs in (Windows, MFC, the COM runtime and the
- * C runtime) and for the OPC client that it serves. It holds only the entry points that the project's code calls,
- * under the rules of DESIGN.md: all native memory comes from one arena below 2 GB, and objects have 32-bit layouts
- * (every pointer field a 4-byte slot). It is not Windows: windows are message queues, the registry lives in memory,
- * and a client sink writes each callback as one line of text and is freed at its last Release.
+ * C runtime) and for the OPC client that it serves. It holds only the entry points that the project's code calls. All
+ * native memory comes from one arena below 2 GB, and objects have 32-bit layouts (every pointer field a 4-byte slot).
+ * It is not Windows: windows are message queues, the registry lives in memory, and a client sink writes each callback
+ * as one line of text and is freed at its last Release.
  */
 #define _GNU_SOURCE
 #include <pthread.h>
@@ -22,7 +22,7 @@ typedef uint32_t slot;
 #define SLOT(p) ((slot)(uintptr_t)(p))
 #define FIELD(obj, n) (((slot *)(obj))[n])
 
-/* 1. Memory: one arena mapped below 2 GB, size classes of powers of two, each block behind a 16-byte header. */
+/* Memory: one arena mapped below 2 GB, size classes of powers of two, each block behind a 16-byte header. */
 #define ARENA_BASE ((void *)0x10000000)
 #define ARENA_SIZE ((size_t)1 << 30)
 static char *arena, *arena_top;
@@ -83,7 +83,7 @@ void delete(void *p) { arena_free(p); }
 void *CoTaskMemAlloc(uint32_t size) { return arena_alloc(size); }
 int AfxIsValidAddress(void *p, uint32_t size, int writable) { return p != NULL; }
 
-/* 2. MFC objects: CString is one slot; CObArray is {vtbl, pData, nSize, nMaxSize, nGrowBy}. */
+/* MFC objects: CString is one slot; CObArray is {vtbl, pData, nSize, nMaxSize, nGrowBy}. */
 static const char *cstring_text(void *s) { return FIELD(s, 0) ? PTR(FIELD(s, 0)) : ""; }
 
 void *CloneString(void *s)
@@ -234,7 +234,7 @@ int SystemTimeToVariantTime(uint16_t *st, double *date)
 	return 1;
 }
 
-/* 4. COM: counts, the recorded security arguments and the class objects. */
+/* COM: counts, the recorded security arguments and the class objects. */
 static int com_initialised;
 static uint32_t security_authn_level, security_imp_level;
 static struct {
@@ -297,7 +297,7 @@ int CoGetClassObject(void *clsid, uint32_t context, void *reserved, void *riid, 
 	return hr;
 }
 
-/* 5. Windows: each window is a message queue; timers come due in GetMessageA; events pulse. */
+/* Windows: each window is a message queue; timers come due in GetMessageA; events pulse. */
 typedef struct {
 	slot hwnd, message, wParam, lParam, time, x, y;
 } msg32;
@@ -470,7 +470,7 @@ uint32_t WaitForSingleObject(event *e, uint32_t ms)
 void Sleep(uint32_t ms) { usleep((useconds_t)ms * 1000); }
 int _ismbcdigit(uint32_t c) { return c >= '0' && c <= '9'; }
 
-/* 6. Registry: keys and values in memory; each value written is appended to $WINHOST_REGISTRY as key\name=value. */
+/* Registry: keys and values in memory; each value written is appended to $WINHOST_REGISTRY as key\name=value. */
 typedef struct {
 	char path[512];
 } hkey;
@@ -561,7 +561,7 @@ int RegCloseKey(hkey *key)
 	return 0;
 }
 
-/* 7. The OPC client: a sink in the arena that records each callback as one line of text. */
+/* The OPC client: a sink in the arena that records each callback as one line of text. */
 typedef struct {
 	pthread_mutex_t lock;
 	char *log;
@@ -683,6 +683,7 @@ int ShutdownRequest(sink *s, uint16_t *reason)
 	pthread_mutex_unlock(&s->lock);
 	return 0;
 }
+
 int GetStringLength(const char *s) { return (int)strlen(s); }
 
 void *AssignFromWideString(void *s, const uint16_t *text)

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-// The C++/CLI runtime's module support, which the first commit's start-up code reads. It is not started here:
+// The C++/CLI runtime's module support, which the start-up code in Module1.cs reads. It is not started here:
 // the CLR loads this assembly itself, and the GC-handle slots of that code are 4 bytes.
 internal partial class Module1
 {

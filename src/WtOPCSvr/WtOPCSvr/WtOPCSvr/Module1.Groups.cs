@@ -422,8 +422,8 @@ internal partial class Module1
 		return null;
 	}
 
-	// OPC DA 1.0: the data object's stream goes to the client's IAdviseSink, which the host holds; nothing in the first
-	// commit makes a CIOPCDataObject or a CAsyncRequest, so these only run for a data object that a host hands in.
+	// OPC DA 1.0: the data object's stream goes to the client's IAdviseSink, which the host holds; nothing here makes
+	// a CIOPCDataObject or a CAsyncRequest, so these only run for a data object that a host hands in.
 	internal static unsafe int SendDataObjectUpdate(CIOPCDataObject* self, int ForceRefresh)
 	{
 		return GetDataObjectConnectionState(self);
