@@ -51,9 +51,9 @@ public unsafe class ClientTests
 		void* privateSecurity;
 		Assert.Equal(0, Module1.QueryServerInterface(server, Module1.IID_IOPCSecurityPrivate, &privateSecurity));
 		Assert.Equal(0, Module1.SetPrivateCredentials((CIOPCSecurityPrivate*)privateSecurity, Client.Wide("operator"), Client.Wide("secret")));
-		Assert.Equal("operator", new string(Module1.GetCharBuffer((NativeCpp.CppStringBase*)((byte*)server + 24))));
+		Assert.Equal("operator", new string(Module1.GetCharBuffer((ATL.CSimpleStringT*)((byte*)server + 24))));
 		Assert.Equal(0, Module1.ClearPrivateCredentials((CIOPCSecurityPrivate*)privateSecurity));
-		Assert.Equal("", new string(Module1.GetCharBuffer((NativeCpp.CppStringBase*)((byte*)server + 24))));
+		Assert.Equal("", new string(Module1.GetCharBuffer((ATL.CSimpleStringT*)((byte*)server + 24))));
 		void* unknown;
 		Assert.Equal(-2147467262, Module1.QueryServerInterface(server, Module1.IID_IOPCItemMgt, &unknown));
 		Module1.DeleteServer(server, 1u);

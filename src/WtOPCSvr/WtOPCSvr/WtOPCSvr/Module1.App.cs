@@ -28,7 +28,7 @@ internal partial class Module1
 		*((sbyte*)app + 236) = 46;
 		*((int*)app + 77) = 1;
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
-		CloneString((NativeCpp.CppValue*)((nint)app + 296));
+		CloneString((ATL.CStringT*)((nint)app + 296));
 		ReturnObjectArray((CObArray*)((nint)app + 644));
 		ReturnObjectArray((CObArray*)((nint)app + 664));
 		return app;

@@ -18,8 +18,8 @@ internal partial class Module1
 		CWTOPCsvrApp* app = GetServerApp(server);
 		COPCGroup* group = (COPCGroup*)AllocateMemory(420u);
 		*((int*)group + 1) = (int)server;
-		CloneString((NativeCpp.CppValue*)((nint)group + 8));
-		AssignFromWideString((NativeCpp.CppValue*)((nint)group + 8), szName);
+		CloneString((ATL.CStringT*)((nint)group + 8));
+		AssignFromWideString((ATL.CStringT*)((nint)group + 8), szName);
 		*((int*)group + 4) = (int)hClientGroup;
 		*((int*)group + 14) = bActive;
 		uint rate = dwRequestedUpdateRate;
@@ -128,15 +128,15 @@ internal partial class Module1
 			DeleteDataObject((CIOPCDataObject*)(*((int*)self + 94)), 1u);
 		}
 		DeleteGroupConnectionContainer((CIOPCGroupConnectionContainer*)(*((int*)self + 95)), 1u);
-		DestroyString((NativeCpp.CppValue*)((nint)self + 8));
+		DestroyString((ATL.CStringT*)((nint)self + 8));
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 276));
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 276));
 	}
 
 	internal static unsafe void DeleteItem(COPCItem* item)
 	{
-		DestroyString((NativeCpp.CppValue*)((nint)item + 12));
-		DestroyString((NativeCpp.CppValue*)((nint)item + 16));
+		DestroyString((ATL.CStringT*)((nint)item + 12));
+		DestroyString((ATL.CStringT*)((nint)item + 16));
 		VariantClear((tagVARIANT*)((nint)item + 48));
 		VariantClear((tagVARIANT*)((nint)item + 64));
 		delete(item);
@@ -211,11 +211,11 @@ internal partial class Module1
 			COPCItem* item = (COPCItem*)AllocateMemory(120u);
 			VariantInit((tagVARIANT*)((nint)item + 48));
 			VariantInit((tagVARIANT*)((nint)item + 64));
-			CloneString((NativeCpp.CppValue*)((nint)item + 12));
-			CloneString((NativeCpp.CppValue*)((nint)item + 16));
-			AssignFromWideString((NativeCpp.CppValue*)((nint)item + 12), (char*)definition[1]);
-			AssignFromWideString((NativeCpp.CppValue*)((nint)item + 16), (char*)definition[0]);
-			CProcessTag* tag = FindTagByName(app, GetCharBuffer((NativeCpp.CppStringBase*)((nint)item + 12)));
+			CloneString((ATL.CStringT*)((nint)item + 12));
+			CloneString((ATL.CStringT*)((nint)item + 16));
+			AssignFromWideString((ATL.CStringT*)((nint)item + 12), (char*)definition[1]);
+			AssignFromWideString((ATL.CStringT*)((nint)item + 16), (char*)definition[0]);
+			CProcessTag* tag = FindTagByName(app, GetCharBuffer((ATL.CSimpleStringT*)((nint)item + 12)));
 			int* result = results + index * 5;
 			result[0] = result[1] = result[2] = result[3] = result[4] = 0;
 			if (tag == null)
@@ -252,7 +252,7 @@ internal partial class Module1
 		CObArray* tags = (CObArray*)((nint)self + 664);
 		for (int index = 0; index < GetObjectCount(tags); index++)
 		{
-			NativeCpp.CppValue* tagName = (NativeCpp.CppValue*)((nint)GetObjectAt(tags, index) + 4);
+			ATL.CStringT* tagName = (ATL.CStringT*)((nint)GetObjectAt(tags, index) + 4);
 			int difference = (CaseSensitivity != 0) ? CompareStrings(tagName, name) : CompareStringsNoCase(tagName, name);
 			if (difference == 0 && *((int*)GetObjectAt(tags, index) + 6) == 0)
 			{
@@ -295,7 +295,7 @@ internal partial class Module1
 			for (int groupIndex = 0; groupIndex < GetServerGroupCount(server); groupIndex++)
 			{
 				COPCGroup* group = (COPCGroup*)GetServerGroupAt(server, groupIndex);
-				string name = new string(GetCharBuffer((NativeCpp.CppStringBase*)((nint)group + 8)));
+				string name = new string(GetCharBuffer((ATL.CSimpleStringT*)((nint)group + 8)));
 				Trace.WriteLine($"Group {*((int*)group + 16)} '{name}': update rate {*((int*)group + 8)} ms, active {*((int*)group + 14)}, {GetObjectCount((CObArray*)((nint)group + 328))} items");
 			}
 		}

@@ -40,8 +40,8 @@ internal partial class Module1
 		*((int*)server + 3) = (int)CreateInterfaceObject(server, 8u);
 		*((int*)server + 4) = (int)CreateInterfaceObject(server, 8u);
 		*((int*)server + 5) = (int)CreateInterfaceObject(server, 8u);
-		CloneString((NativeCpp.CppValue*)((nint)server + 24));
-		CloneString((NativeCpp.CppValue*)((nint)server + 28));
+		CloneString((ATL.CStringT*)((nint)server + 24));
+		CloneString((ATL.CStringT*)((nint)server + 28));
 		CIOPCSvrConnectionContainer* container = (CIOPCSvrConnectionContainer*)CreateInterfaceObject(server, 12u);
 		*((int*)container + 2) = (int)CreateInterfaceObject(server, 12u);
 		*((int*)server + 28) = (int)container;
@@ -127,8 +127,8 @@ internal partial class Module1
 		DeleteSecurityPrivate((CIOPCSecurityPrivate*)(*((int*)self + 4)), 1u);
 		DeleteEventServer((CIOPCEventServer*)(*((int*)self + 5)), 1u);
 		DeleteSvrConnectionContainer((CIOPCSvrConnectionContainer*)(*((int*)self + 28)), 1u);
-		DestroyString((NativeCpp.CppValue*)((nint)self + 24));
-		DestroyString((NativeCpp.CppValue*)((nint)self + 28));
+		DestroyString((ATL.CStringT*)((nint)self + 24));
+		DestroyString((ATL.CStringT*)((nint)self + 28));
 	}
 
 	internal static unsafe void DeleteGroups(CObArray* groups)
@@ -207,15 +207,15 @@ internal partial class Module1
 
 	internal static unsafe int SetServerCredentials(COPCServer* self, char* szUserID, char* szPassword)
 	{
-		AssignFromWideString((NativeCpp.CppValue*)((nint)self + 24), szUserID);
-		AssignFromWideString((NativeCpp.CppValue*)((nint)self + 28), szPassword);
+		AssignFromWideString((ATL.CStringT*)((nint)self + 24), szUserID);
+		AssignFromWideString((ATL.CStringT*)((nint)self + 28), szPassword);
 		return 0;
 	}
 
 	internal static unsafe int ClearServerCredentials(COPCServer* self)
 	{
-		AssignFromWideString((NativeCpp.CppValue*)((nint)self + 24), null);
-		AssignFromWideString((NativeCpp.CppValue*)((nint)self + 28), null);
+		AssignFromWideString((ATL.CStringT*)((nint)self + 24), null);
+		AssignFromWideString((ATL.CStringT*)((nint)self + 28), null);
 		return 0;
 	}
 

@@ -4,8 +4,8 @@ internal partial class Module1
 	{
 		CWTOPCsvrApp* app = TheApp;
 		CProcessTag* tag = (CProcessTag*)AllocateMemory(208u);
-		CloneString((NativeCpp.CppValue*)((nint)tag + 4));
-		AssignFromAnsiString((NativeCpp.CppValue*)((nint)tag + 4), Name);
+		CloneString((ATL.CStringT*)((nint)tag + 4));
+		AssignFromAnsiString((ATL.CStringT*)((nint)tag + 4), Name);
 		VariantInit((tagVARIANT*)((nint)tag + 64));
 		VariantCopy((tagVARIANT*)((nint)tag + 64), &Value);
 		*(ushort*)((nint)tag + 8) = InitialQuality;
@@ -59,7 +59,7 @@ internal partial class Module1
 			RemoveObjectRange((CObArray*)((nint)self + 664), found, 1);
 			ForEachServerItem(self, TagHandle, &UnhookItemTag);
 			VariantClear((tagVARIANT*)((nint)TagHandle + 64));
-			DestroyString((NativeCpp.CppValue*)((nint)TagHandle + 4));
+			DestroyString((ATL.CStringT*)((nint)TagHandle + 4));
 			delete(TagHandle);
 		}
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));

@@ -44,22 +44,22 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int CompareStrings(NativeCpp.CppValue* p0, sbyte* p1);
+	public static extern unsafe int CompareStrings(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* AssignFromWideString(NativeCpp.CppValue* p0, char* p1);
+	public static extern unsafe ATL.CStringT* AssignFromWideString(ATL.CStringT* p0, char* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void DestroyString(NativeCpp.CppValue* p0);
+	public static extern unsafe void DestroyString(ATL.CStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CloneString(NativeCpp.CppValue* p0);
+	public static extern unsafe ATL.CStringT* CloneString(ATL.CStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -69,7 +69,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte* GetCharBuffer(NativeCpp.CppStringBase* p0);
+	public static extern unsafe sbyte* GetCharBuffer(ATL.CSimpleStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -83,7 +83,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void* AllocateStringBuffer(NativeCpp.CppValue* p0, uint p1);
+	public static extern unsafe void* AllocateStringBuffer(ATL.CStringT* p0, uint p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -98,7 +98,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* AssignStringObject(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1);
+	public static extern unsafe ATL.CStringT* AssignStringObject(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -118,12 +118,12 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CloneStringFrom(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1);
+	public static extern unsafe ATL.CStringT* CloneStringFrom(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CloneStringFromAnsi(NativeCpp.CppValue* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* CloneStringFromAnsi(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -133,42 +133,42 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, NativeCpp.CppStringBase* p1);
+	public static extern unsafe ATL.CStringT* ConcatString(ATL.CStringT* p0, ATL.CSimpleStringT* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* ConcatString(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int FindCharInString(NativeCpp.CppValue* p0, sbyte p1);
+	public static extern unsafe int FindCharInString(ATL.CStringT* p0, sbyte p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* ConcatStringAt(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1, int p2);
+	public static extern unsafe ATL.CStringT* ConcatStringAt(ATL.CStringT* p0, ATL.CStringT* p1, int p2);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void CopyBytesRange(NativeCpp.CppStringBase* p0, sbyte* p1, int p2, sbyte* p3, int p4);
+	public static extern unsafe void CopyBytesRange(ATL.CSimpleStringT* p0, sbyte* p1, int p2, sbyte* p3, int p4);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CloneStringWithManager(NativeCpp.CppValue* p0, NativeCpp.IAtlStringMgr* p1);
+	public static extern unsafe ATL.CStringT* CloneStringWithManager(ATL.CStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.IAtlStringMgr* GetStringManager(NativeCpp.CppValue* p0);
+	public static extern unsafe ATL.IAtlStringMgr* GetStringManager(ATL.CStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CloneStringFromWide(NativeCpp.CppValue* p0, char* p1);
+	public static extern unsafe ATL.CStringT* CloneStringFromWide(ATL.CStringT* p0, char* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -193,7 +193,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int GetBlobLength(NativeCpp.CppStringBase* p0);
+	public static extern unsafe int GetBlobLength(ATL.CSimpleStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -248,7 +248,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int CompareStringsNoCase(NativeCpp.CppValue* p0, sbyte* p1);
+	public static extern unsafe int CompareStringsNoCase(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -258,12 +258,12 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void SetStringAtGrow(CStringArray* p0, int p1, NativeCpp.CppValue* p2);
+	public static extern unsafe void SetStringAtGrow(CStringArray* p0, int p1, ATL.CStringT* p2);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, sbyte p1);
+	public static extern unsafe ATL.CStringT* ConcatString(ATL.CStringT* p0, sbyte p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -273,27 +273,27 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* AssignFromAnsiString(NativeCpp.CppValue* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* AssignFromAnsiString(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void SetCharAt(NativeCpp.CppStringBase* p0, int p1, sbyte p2);
+	public static extern unsafe void SetCharAt(ATL.CSimpleStringT* p0, int p1, sbyte p2);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe int FindCharFrom(NativeCpp.CppValue* p0, sbyte p1, int p2);
+	public static extern unsafe int FindCharFrom(ATL.CStringT* p0, sbyte p1, int p2);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* NormalizeString(NativeCpp.CppValue* p0);
+	public static extern unsafe ATL.CStringT* NormalizeString(ATL.CStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* CombineStrings(NativeCpp.CppValue* p0, NativeCpp.CppValue* p1, int p2);
+	public static extern unsafe ATL.CStringT* CombineStrings(ATL.CStringT* p0, ATL.CStringT* p1, int p2);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -353,17 +353,17 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppStringBase* InitStringData(NativeCpp.CppStringBase* p0, NativeCpp.IAtlStringMgr* p1);
+	public static extern unsafe ATL.CSimpleStringT* InitStringData(ATL.CSimpleStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.IAtlStringMgr* AfxGetStringManager();
+	public static extern unsafe ATL.IAtlStringMgr* AfxGetStringManager();
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void ReleaseStringData(NativeCpp.CppStringBase* p0);
+	public static extern unsafe void ReleaseStringData(ATL.CSimpleStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -383,12 +383,12 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe NativeCpp.CppValue* ConcatString(NativeCpp.CppValue* p0, char* p1);
+	public static extern unsafe ATL.CStringT* ConcatString(ATL.CStringT* p0, char* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte GetCharAt(NativeCpp.CppStringBase* p0, int p1);
+	public static extern unsafe sbyte GetCharAt(ATL.CSimpleStringT* p0, int p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -508,7 +508,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe sbyte* GetStringBufferSized(NativeCpp.CppStringBase* p0, int p1);
+	public static extern unsafe sbyte* GetStringBufferSized(ATL.CSimpleStringT* p0, int p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -528,7 +528,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe void InsertStringAt(CStringArray* p0, int p1, NativeCpp.CppValue* p2, int p3);
+	public static extern unsafe void InsertStringAt(CStringArray* p0, int p1, ATL.CStringT* p2, int p3);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -654,7 +654,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static extern unsafe bool IsStringEmpty(NativeCpp.CppStringBase* p0);
+	public static extern unsafe bool IsStringEmpty(ATL.CSimpleStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -1119,7 +1119,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualString(NativeCpp.CppValue* str1, sbyte* psz2)
+	internal static unsafe bool IsEqualString(ATL.CStringT* str1, sbyte* psz2)
 	{
 		return CompareStrings(str1, psz2) == 0 ? true : false;
 	}
@@ -1218,13 +1218,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualStringObject(NativeCpp.CppValue* str1, NativeCpp.CppValue* str2)
+	internal static unsafe bool IsEqualStringObject(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
-		return CompareStrings(str1, GetCharBuffer((NativeCpp.CppStringBase*)str2)) == 0 ? true : false;
+		return CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0 ? true : false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualStringFlag(NativeCpp.CppValue* str1, sbyte* psz2)
+	internal static unsafe bool IsEqualStringFlag(ATL.CStringT* str1, sbyte* psz2)
 	{
 		int flag;
 		if (CompareStrings(str1, psz2) == 0)
@@ -1349,18 +1349,18 @@ internal partial class Module1
 		RemoveStringRange(self, 0, -1);
 	}
 
-	internal static unsafe int AppendString(CStringArray* self, NativeCpp.CppValue* newElement)
+	internal static unsafe int AppendString(CStringArray* self, ATL.CStringT* newElement)
 	{
 		int result = *((int*)self + 2);
 		SetStringAtGrow(self, result, newElement);
 		return result;
 	}
 
-	internal static unsafe NativeCpp.CppValue* GetStringAt(CStringArray* self, int nIndex)
+	internal static unsafe ATL.CStringT* GetStringAt(CStringArray* self, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *((int*)self + 2))
 		{
-			return (NativeCpp.CppValue*)(nIndex * 4 + *((int*)self + 1));
+			return (ATL.CStringT*)(nIndex * 4 + *((int*)self + 1));
 		}
 		AfxThrowInvalidArgException();
 		return null;
@@ -1399,21 +1399,21 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe NativeCpp.CppValue* GetStringSlotAt(CStringArray* self, int nIndex)
+	internal static unsafe ATL.CStringT* GetStringSlotAt(CStringArray* self, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *((int*)self + 2))
 		{
-			return (NativeCpp.CppValue*)(nIndex * 4 + *((int*)self + 1));
+			return (ATL.CStringT*)(nIndex * 4 + *((int*)self + 1));
 		}
 		AfxThrowInvalidArgException();
 		return null;
 	}
 
-	internal static unsafe NativeCpp.CppValue* GetStringRefAt(CStringArray* self, int nIndex)
+	internal static unsafe ATL.CStringT* GetStringRefAt(CStringArray* self, int nIndex)
 	{
 		if (nIndex >= 0 && nIndex < *((int*)self + 2))
 		{
-			return (NativeCpp.CppValue*)(nIndex * 4 + *((int*)self + 1));
+			return (ATL.CStringT*)(nIndex * 4 + *((int*)self + 1));
 		}
 		AfxThrowInvalidArgException();
 		return null;
@@ -1664,7 +1664,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe NativeCpp.IAtlStringMgr* GetAfxStringManager()
+	internal static unsafe ATL.IAtlStringMgr* GetAfxStringManager()
 	{
 		return AfxGetStringManager();
 	}
@@ -2482,8 +2482,8 @@ internal partial class Module1
 		*(ushort*)((nint)pAttr + 34) = *(ushort*)((nint)self + 36);
 		*((int*)((nint)pAttr + 9 * 4)) = 0;
 		*(short*)((nint)pAttr + 40) = 0;
-		*((int*)pAttr) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((NativeCpp.CppStringBase*)((nint)self + 4 * 4)), UseMalloc);
-		*((int*)((nint)pAttr + 4)) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((NativeCpp.CppStringBase*)((nint)self + 3 * 4)), UseMalloc);
+		*((int*)pAttr) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 4 * 4)), UseMalloc);
+		*((int*)((nint)pAttr + 4)) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 3 * 4)), UseMalloc);
 		return 1;
 	}
 
@@ -2755,10 +2755,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualStringObjectFlag(NativeCpp.CppValue* str1, NativeCpp.CppValue* str2)
+	internal static unsafe bool IsEqualStringObjectFlag(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
 		int flag;
-		if (CompareStrings(str1, GetCharBuffer((NativeCpp.CppStringBase*)str2)) == 0)
+		if (CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0)
 		{
 			flag = 0;
 		}
@@ -2857,12 +2857,12 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int SetOleDateTimeFromSystemTime(NativeCpp.COleDateTime* self, _SYSTEMTIME* systimeSrc)
+	internal static unsafe int SetOleDateTimeFromSystemTime(ATL.COleDateTime* self, _SYSTEMTIME* systimeSrc)
 	{
 		return SystemTimeToOleDate(systimeSrc, (double*)self);
 	}
 
-	internal static unsafe double GetOleDateTimeValue(NativeCpp.COleDateTime* self)
+	internal static unsafe double GetOleDateTimeValue(ATL.COleDateTime* self)
 	{
 		return *(double*)self;
 	}
@@ -2897,7 +2897,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe NativeCpp.CComBSTR* AssignBstr(NativeCpp.CComBSTR* self, NativeCpp.CComBSTR* src)
+	internal static unsafe ATL.CComBSTR* AssignBstr(ATL.CComBSTR* self, ATL.CComBSTR* src)
 	{
 		char* copy = null;
 		uint source = (uint)(*(int*)src);
@@ -2921,7 +2921,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe char* CopyBstr(NativeCpp.CComBSTR* self)
+	internal static unsafe char* CopyBstr(ATL.CComBSTR* self)
 	{
 		uint source = (uint)(*(int*)self);
 		if (source == 0)
@@ -2936,13 +2936,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsBstrEmpty(NativeCpp.CComBSTR* self)
+	internal static unsafe bool IsBstrEmpty(ATL.CComBSTR* self)
 	{
 		return *(int*)self == 0 ? true : false;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe NativeCpp.CComVariant* AssignVariant(NativeCpp.CComVariant* self, NativeCpp.CComVariant* varSrc)
+	internal static unsafe ATL.CComVariant* AssignVariant(ATL.CComVariant* self, ATL.CComVariant* varSrc)
 	{
 		*(ushort*)((nint)self + 0 * 4 * 4) = 0;
 		int hr = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
@@ -2955,12 +2955,12 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe int CopyVariantValue(NativeCpp.CComVariant* self, tagVARIANT* pSrc)
+	internal static unsafe int CopyVariantValue(ATL.CComVariant* self, tagVARIANT* pSrc)
 	{
 		return VariantCopy((tagVARIANT*)self, pSrc);
 	}
 
-	internal static unsafe void SetVariantValue(NativeCpp.CComVariant* self, tagVARIANT* pSrc)
+	internal static unsafe void SetVariantValue(ATL.CComVariant* self, tagVARIANT* pSrc)
 	{
 		int hr = VariantCopy((tagVARIANT*)self, pSrc);
 		if (hr < 0)
@@ -2972,7 +2972,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe NativeCpp.CFileTimeSpan* AssignFileTimeSpan(NativeCpp.CFileTimeSpan* self, NativeCpp.CFileTimeSpan* span)
+	internal static unsafe ATL.CFileTimeSpan* AssignFileTimeSpan(ATL.CFileTimeSpan* self, ATL.CFileTimeSpan* span)
 	{
 		*(long*)self = *(long*)span;
 		return self;
@@ -2986,7 +2986,7 @@ internal partial class Module1
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static unsafe CArchive* AssignArchive(CArchive* self, CArchive* arSrc)
 	{
-		CloneString((NativeCpp.CppValue*)((nint)self + 20));
+		CloneString((ATL.CStringT*)((nint)self + 20));
 		return self;
 	}
 
@@ -3347,13 +3347,13 @@ internal partial class Module1
 		ReleaseServerLock(self);
 	}
 
-	internal static unsafe NativeCpp.CTime* SetTimeValue(NativeCpp.CTime* self, long time)
+	internal static unsafe ATL.CTime* SetTimeValue(ATL.CTime* self, long time)
 	{
 		*(long*)self = time;
 		return self;
 	}
 
-	internal static unsafe NativeCpp.CTime* ClearTimeValue(NativeCpp.CTime* self)
+	internal static unsafe ATL.CTime* ClearTimeValue(ATL.CTime* self)
 	{
 		*(long*)self = 0L;
 		return self;
@@ -3483,7 +3483,7 @@ internal partial class Module1
 
 	internal static unsafe void SetVendorInfo(sbyte* VendorInfo)
 	{
-		AssignFromAnsiString((NativeCpp.CppValue*)((nint)TheApp + 296), VendorInfo);
+		AssignFromAnsiString((ATL.CStringT*)((nint)TheApp + 296), VendorInfo);
 	}
 
 	internal static unsafe int NumbrClientConnections()
@@ -3608,24 +3608,24 @@ internal partial class Module1
 		return (CWinApp*)TheApp;
 	}
 
-	internal static unsafe NativeCpp.CTimeSpan* SetTimeSpanValue(NativeCpp.CTimeSpan* self, long time)
+	internal static unsafe ATL.CTimeSpan* SetTimeSpanValue(ATL.CTimeSpan* self, long time)
 	{
 		*(long*)self = time;
 		return self;
 	}
 
-	internal static unsafe long GetTimeSpanValue(NativeCpp.CTimeSpan* self)
+	internal static unsafe long GetTimeSpanValue(ATL.CTimeSpan* self)
 	{
 		return *(long*)self;
 	}
 
-	internal static unsafe NativeCpp.CTime* InitTimeValue(NativeCpp.CTime* self, long time)
+	internal static unsafe ATL.CTime* InitTimeValue(ATL.CTime* self, long time)
 	{
 		*(long*)self = time;
 		return self;
 	}
 
-	internal static unsafe NativeCpp.CTime* SetTimeNow(NativeCpp.CTime* self)
+	internal static unsafe ATL.CTime* SetTimeNow(ATL.CTime* self)
 	{
 		*(long*)self = _time64(null);
 		return self;

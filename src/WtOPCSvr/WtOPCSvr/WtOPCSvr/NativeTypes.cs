@@ -780,17 +780,17 @@ internal struct __MIDL___MIDL_itf_opc_ae_0209_0006
 {
 }
 
-namespace NativeCpp
+namespace ATL
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
 	[NativeCppClass]
-	internal struct CppValue
+	internal struct CStringT
 	{
 	}
 
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
 	[NativeCppClass]
-	internal struct CppStringBase
+	internal struct CSimpleStringT
 	{
 	}
 
