@@ -51,7 +51,7 @@ internal partial class Module1
 		return __native_startup_state != __enative_startup_state.Initialized;
 	}
 
-	internal static unsafe void InitializeLanguageSupport(CrtSupport.LanguageSupport* support)
+	internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
 	{
 		OnDefaultAppDomainLoadFailed(support);
 		_initatexit_app_domain();

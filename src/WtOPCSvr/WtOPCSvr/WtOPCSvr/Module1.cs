@@ -9,22 +9,22 @@ internal partial class Module1
 	internal static int exitHookGuard;
 
 	[FixedAddressValueTypeAttribute()]
-	internal static CrtSupport.Progress.State progressStateCurrent;
+	internal static CrtImplementationDetails.Progress.State progressStateCurrent;
 
 	[FixedAddressValueTypeAttribute()]
 	internal static bool startupComplete;
 
 	[FixedAddressValueTypeAttribute()]
-	internal static CrtSupport.Progress.State progressStateSaved;
+	internal static CrtImplementationDetails.Progress.State progressStateSaved;
 
 	[FixedAddressValueTypeAttribute()]
 	internal static int exitHookArmed;
 
 	[FixedAddressValueTypeAttribute()]
-	internal static CrtSupport.Progress.State progressStateBackup;
+	internal static CrtImplementationDetails.Progress.State progressStateBackup;
 
 	[FixedAddressValueTypeAttribute()]
-	internal static CrtSupport.Progress.State progressStateLast;
+	internal static CrtImplementationDetails.Progress.State progressStateLast;
 
 	[FixedAddressValueTypeAttribute()]
 	internal static uint __exit_list_size_app_domain;
@@ -3801,32 +3801,32 @@ internal partial class Module1
 
 	internal static void ResetProgressStateBackup()
 	{
-		progressStateBackup = CrtSupport.Progress.State.NotStarted;
+		progressStateBackup = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetProgressStateSaved()
 	{
-		progressStateSaved = CrtSupport.Progress.State.NotStarted;
+		progressStateSaved = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetProgressStateLast()
 	{
-		progressStateLast = CrtSupport.Progress.State.NotStarted;
+		progressStateLast = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetProgressStateCurrent()
 	{
-		progressStateCurrent = CrtSupport.Progress.State.NotStarted;
+		progressStateCurrent = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
-	internal static unsafe void OnDefaultAppDomainLoadFailed(CrtSupport.LanguageSupport* support)
+	internal static unsafe void OnDefaultAppDomainLoadFailed(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetManagedTarget((GcStringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		InitializeDefaultAppDomain();
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void OnUnloadRegistrationFailed(CrtSupport.LanguageSupport* support)
+	internal static unsafe void OnUnloadRegistrationFailed(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetManagedTarget((GcStringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterDomainUnload(OnAppDomainUnload);
@@ -3868,7 +3868,7 @@ internal partial class Module1
 
 	[System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void HandleUnloadException(CrtSupport.LanguageSupport* support, Exception innerException)
+	internal static unsafe void HandleUnloadException(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
 	{
 		try
 		{
@@ -3892,7 +3892,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-	internal static unsafe void RegisterUnloadEvents(CrtSupport.LanguageSupport* support)
+	internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
 	{
 		bool counted = false;
 		System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
@@ -3929,13 +3929,13 @@ internal partial class Module1
 		return;
 	}
 
-	internal static unsafe CrtSupport.LanguageSupport* AllocateLanguageSupport(CrtSupport.LanguageSupport* self)
+	internal static unsafe CrtImplementationDetails.LanguageSupport* AllocateLanguageSupport(CrtImplementationDetails.LanguageSupport* self)
 	{
 		AllocGcHandle((GcStringRoot*)self);
 		return self;
 	}
 
-	internal static unsafe void FreeLanguageSupport(CrtSupport.LanguageSupport* self)
+	internal static unsafe void FreeLanguageSupport(CrtImplementationDetails.LanguageSupport* self)
 	{
 		FreeGcHandle((GcStringRoot*)self);
 	}
@@ -4117,7 +4117,7 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static System.ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(CrtSupport.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]

@@ -837,7 +837,7 @@ namespace ATL
 	}
 }
 
-namespace CrtSupport
+namespace CrtImplementationDetails
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)]
 	[NativeCppClass]
