@@ -110,7 +110,7 @@ const char *GetCharBuffer(void *s) { return cstring_text(s); }
 int CompareStrings(void *s, const char *text) { return strcmp(cstring_text(s), text); }
 int CompareStringsNoCase(void *s, const char *text) { return strcasecmp(cstring_text(s), text); }
 
-void *ReturnObjectArray(void *a)
+void *CreateObjectArray(void *a)
 {
 	memset(a, 0, 20);
 	return a;

@@ -29,8 +29,8 @@ internal partial class Module1
 		*((int*)app + 77) = 1;
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
 		CloneString((ATL.CStringT*)((nint)app + 296));
-		ReturnObjectArray((CObArray*)((nint)app + 644));
-		ReturnObjectArray((CObArray*)((nint)app + 664));
+		CreateObjectArray((CObArray*)((nint)app + 644));
+		CreateObjectArray((CObArray*)((nint)app + 664));
 		return app;
 	}
 

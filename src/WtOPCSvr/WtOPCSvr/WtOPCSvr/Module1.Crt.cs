@@ -53,14 +53,14 @@ internal partial class Module1
 
 	internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
 	{
-		OnDefaultAppDomainLoadFailed(support);
+		InitializeDefaultAppDomain(support);
 		_initatexit_app_domain();
-		OnUnloadRegistrationFailed(support);
+		InitializeDomainUnload(support);
 		exitHookArmed = 1;
 		moduleInitialized = true;
 	}
 
-	internal static void InitializeDefaultAppDomain()
+	internal static void InitializeProcess()
 	{
 		if (IsProcessInitNeeded())
 		{

@@ -32,7 +32,7 @@ internal partial class Module1
 		*((int*)group + 13) = (pTimeBias != null) ? *pTimeBias : 0;
 		*((int*)group + 15) = (int)dwLCID;
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)group + 276));
-		ReturnObjectArray((CObArray*)((nint)group + 328));
+		CreateObjectArray((CObArray*)((nint)group + 328));
 		*((int*)group + 5) = (int)CreateInterfaceObject(group, 8u);
 		*((int*)group + 7) = (int)CreateInterfaceObject(group, 8u);
 		*((int*)group + 12) = (int)CreateInterfaceObject(group, 8u);

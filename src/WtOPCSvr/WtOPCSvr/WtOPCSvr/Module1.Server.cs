@@ -34,7 +34,7 @@ internal partial class Module1
 	{
 		COPCServer* server = (COPCServer*)AllocateMemory(200u);
 		CIOPCServer* serverInterface = (CIOPCServer*)CreateInterfaceObject(server, 28u);
-		ReturnObjectArray((CObArray*)((nint)serverInterface + 8));
+		CreateObjectArray((CObArray*)((nint)serverInterface + 8));
 		*((int*)server + 1) = (int)serverInterface;
 		*((int*)server + 2) = (int)CreateInterfaceObject(server, 8u);
 		*((int*)server + 3) = (int)CreateInterfaceObject(server, 8u);
@@ -45,8 +45,8 @@ internal partial class Module1
 		CIOPCSvrConnectionContainer* container = (CIOPCSvrConnectionContainer*)CreateInterfaceObject(server, 12u);
 		*((int*)container + 2) = (int)CreateInterfaceObject(server, 12u);
 		*((int*)server + 28) = (int)container;
-		ReturnObjectArray((CObArray*)((nint)server + 148));
-		ReturnObjectArray((CObArray*)((nint)server + 168));
+		CreateObjectArray((CObArray*)((nint)server + 148));
+		CreateObjectArray((CObArray*)((nint)server + 168));
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((nint)self + 248));
 		AppendObject((CObArray*)((nint)self + 644), (CObject*)server);
 		*((int*)self + 81) = *((int*)self + 81) + 1;

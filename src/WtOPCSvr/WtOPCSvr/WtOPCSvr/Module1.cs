@@ -178,7 +178,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe CObArray* ReturnObjectArray(CObArray* p0);
+	public static extern unsafe CObArray* CreateObjectArray(CObArray* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -1224,7 +1224,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualStringFlag(ATL.CStringT* str1, sbyte* psz2)
+	internal static unsafe bool IsNotEqualString(ATL.CStringT* str1, sbyte* psz2)
 	{
 		int flag;
 		if (CompareStrings(str1, psz2) == 0)
@@ -2755,7 +2755,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsEqualStringObjectFlag(ATL.CStringT* str1, ATL.CStringT* str2)
+	internal static unsafe bool IsNotEqualStringObject(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
 		int flag;
 		if (CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0)
@@ -3819,14 +3819,14 @@ internal partial class Module1
 		progressStateCurrent = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
-	internal static unsafe void OnDefaultAppDomainLoadFailed(CrtImplementationDetails.LanguageSupport* support)
+	internal static unsafe void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetManagedTarget((GcStringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		InitializeDefaultAppDomain();
+		InitializeProcess();
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void OnUnloadRegistrationFailed(CrtImplementationDetails.LanguageSupport* support)
+	internal static unsafe void InitializeDomainUnload(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetManagedTarget((GcStringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterDomainUnload(OnAppDomainUnload);
