@@ -1121,7 +1121,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsEqualString(ATL.CStringT* str1, sbyte* psz2)
 	{
-		return CompareStrings(str1, psz2) == 0 ? true : false;
+		return CompareStrings(str1, psz2) == 0;
 	}
 
 	internal static unsafe IOPCAsyncIO* AsAsyncIo(IOPCAsyncIO* self)
@@ -1220,22 +1220,13 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsEqualStringObject(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
-		return CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0 ? true : false;
+		return CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsNotEqualString(ATL.CStringT* str1, sbyte* psz2)
 	{
-		int flag;
-		if (CompareStrings(str1, psz2) == 0)
-		{
-			flag = 0;
-		}
-		else
-		{
-			flag = 1;
-		}
-		return flag != 0;
+		return CompareStrings(str1, psz2) != 0;
 	}
 
 	internal static unsafe IDataObject* AsDataObject(IDataObject* self)
@@ -1254,30 +1245,12 @@ internal partial class Module1
 		{
 			return 1;
 		}
-		int result;
-		if (*((int*)self + 2) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return result;
+		return (*((int*)self + 2) != 0) ? 1 : 0;
 	}
 
 	internal static unsafe int GetDataObjectConnectionFlag(CIOPCDataObject* self)
 	{
-		int result;
-		if (*((int*)self + 4) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return result;
+		return (*((int*)self + 4) != 0) ? 1 : 0;
 	}
 
 	internal static unsafe void ProcessAsyncRequest(CIOPCDataObject* self, CAsyncRequest* pRequest)
@@ -1534,8 +1507,7 @@ internal partial class Module1
 
 	internal static unsafe int AreGuidsEqual(_GUID* guidOne, _GUID* guidOther)
 	{
-		int result = IsEqualGUID(guidOne, guidOther);
-		return result;
+		return IsEqualGUID(guidOne, guidOther);
 	}
 
 	internal static unsafe IOPCEventSubscriptionMgt* AsEventSubscriptionMgt(IOPCEventSubscriptionMgt* self)
@@ -1757,16 +1729,7 @@ internal partial class Module1
 
 	internal static unsafe int IsGroupConnectionActive(CIOPCGroupConnectionPoint* self)
 	{
-		int result;
-		if (*((int*)self + 3) != 0)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result;
+		return (*((int*)self + 3) != 0) ? 1 : 0;
 	}
 
 	internal static unsafe CCharPointerMemoryFreeOnDestruction* InitCharPointerMemory(CCharPointerMemoryFreeOnDestruction* self)
@@ -2757,16 +2720,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsNotEqualStringObject(ATL.CStringT* str1, ATL.CStringT* str2)
 	{
-		int flag;
-		if (CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) == 0)
-		{
-			flag = 0;
-		}
-		else
-		{
-			flag = 1;
-		}
-		return flag != 0;
+		return CompareStrings(str1, GetCharBuffer((ATL.CSimpleStringT*)str2)) != 0;
 	}
 
 	internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, sbyte* lpBuffer, uint nSize, sbyte** Arguments)
@@ -2938,7 +2892,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsBstrEmpty(ATL.CComBSTR* self)
 	{
-		return *(int*)self == 0 ? true : false;
+		return *(int*)self == 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -3131,16 +3085,7 @@ internal partial class Module1
 
 	internal static int ConvertCase(int character, int bCaseSensitive)
 	{
-		int result;
-		if (bCaseSensitive != 0)
-		{
-			result = character;
-		}
-		else
-		{
-			result = toupper(character);
-		}
-		return result;
+		return (bCaseSensitive != 0) ? character : toupper(character);
 	}
 
 	internal static unsafe int MatchWildcardPattern(CWTOPCsvrApp* self, sbyte* String, sbyte* Pattern, int bCaseSensitive)
@@ -3692,13 +3637,13 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsDllMainAttached()
 	{
-		return Module1.__native_dllmain_reason == 1u ? true : false;
+		return Module1.__native_dllmain_reason == 1u;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsDllMainDetached()
 	{
-		return Module1.__native_dllmain_reason == 0u ? true : false;
+		return Module1.__native_dllmain_reason == 0u;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -3766,16 +3711,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsManagedStartupPending()
 	{
-		int pending;
-		if (IsModuleInitNeeded() && !moduleInitialized || IsProcessInitNeeded() && !processInitialized && __native_startup_state == __enative_startup_state.Uninitialized)
-		{
-			pending = 1;
-		}
-		else
-		{
-			pending = 0;
-		}
-		return pending != 0;
+		return IsModuleInitNeeded() && !moduleInitialized || IsProcessInitNeeded() && !processInitialized && __native_startup_state == __enative_startup_state.Uninitialized;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -3995,16 +3931,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasManagedValue()
 	{
-		int hasValue;
-		if (GetManagedObject() == null)
-		{
-			hasValue = 0;
-		}
-		else
-		{
-			hasValue = 1;
-		}
-		return hasValue != 0;
+		return GetManagedObject() != null;
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
@@ -4087,9 +4014,8 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe int _initatexit_m()
 	{
-		bool expected = true;
 		int result = 0;
-		if (EnsureManagedScope() == expected)
+		if (EnsureManagedScope())
 		{
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
 			onExitBegin = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -4103,8 +4029,7 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		bool expected = true;
-		if (EnsureManagedScope() == expected)
+		if (EnsureManagedScope())
 		{
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
