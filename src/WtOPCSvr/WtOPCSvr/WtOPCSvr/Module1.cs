@@ -1734,17 +1734,17 @@ internal partial class Module1
 
 	internal static unsafe CCharPointerMemoryFreeOnDestruction* InitCharPointerMemory(CCharPointerMemoryFreeOnDestruction* self)
 	{
-		*((int*)((nint)self + 0 * 4)) = 0;
-		*((int*)((nint)self + 1 * 4)) = 0;
-		*((int*)((nint)self + 2 * 4)) = 0;
+		*(int*)self = 0;
+		*((int*)self + 1) = 0;
+		*((int*)self + 2) = 0;
 		return self;
 	}
 
 	internal static unsafe void SetCharPointerMemory(CCharPointerMemoryFreeOnDestruction* self, sbyte* dataBlock, tagVARIANT* pValues, int Count)
 	{
-		*((int*)((nint)self + 0 * 4)) = (int)dataBlock;
-		*((int*)((nint)self + 1 * 4)) = (int)pValues;
-		*((int*)((nint)self + 2 * 4)) = Count;
+		*(int*)self = (int)dataBlock;
+		*((int*)self + 1) = (int)pValues;
+		*((int*)self + 2) = Count;
 	}
 
 	internal static unsafe void DestroyCharPointerMemory(CCharPointerMemoryFreeOnDestruction* self)
@@ -2443,10 +2443,10 @@ internal partial class Module1
 		*((int*)pAttr + 7) = 0;
 		*(ushort*)((nint)pAttr + 32) = *(ushort*)((nint)self + 38);
 		*(ushort*)((nint)pAttr + 34) = *(ushort*)((nint)self + 36);
-		*((int*)((nint)pAttr + 9 * 4)) = 0;
+		*((int*)pAttr + 9) = 0;
 		*(short*)((nint)pAttr + 40) = 0;
-		*((int*)pAttr) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 4 * 4)), UseMalloc);
-		*((int*)((nint)pAttr + 4)) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 3 * 4)), UseMalloc);
+		*((int*)pAttr) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 16)), UseMalloc);
+		*((int*)pAttr + 1) = (int)CopyToWideString(GetItemApp(self), GetCharBuffer((ATL.CSimpleStringT*)((nint)self + 12)), UseMalloc);
 		return 1;
 	}
 
@@ -2790,24 +2790,24 @@ internal partial class Module1
 
 	internal static unsafe int SetTagRateAlarm(CProcessTag* self, uint Severity, int IsEnabled)
 	{
-		if (*(ushort*)((nint)self + 16 * 4) != 11)
+		if (*(ushort*)((nint)self + 64) != 11)
 		{
 			return 0;
 		}
 		*((float*)self + 40) = 0f;
-		*((int*)((nint)self + 42 * 4)) = (int)Severity;
-		*((int*)((nint)self + 41 * 4)) = IsEnabled;
+		*((int*)self + 42) = (int)Severity;
+		*((int*)self + 41) = IsEnabled;
 		return 1;
 	}
 
 	internal static unsafe int GetTagRateAlarm(CProcessTag* self, uint* pSeverity, int* pIsEnabled)
 	{
-		if (*(ushort*)((nint)self + 16 * 4) != 11)
+		if (*(ushort*)((nint)self + 64) != 11)
 		{
 			return 0;
 		}
-		*(int*)pSeverity = *((int*)((nint)self + 42 * 4));
-		*pIsEnabled = *((int*)((nint)self + 41 * 4));
+		*(int*)pSeverity = *((int*)self + 42);
+		*pIsEnabled = *((int*)self + 41);
 		return 1;
 	}
 
@@ -2898,11 +2898,11 @@ internal partial class Module1
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static unsafe ATL.CComVariant* AssignVariant(ATL.CComVariant* self, ATL.CComVariant* varSrc)
 	{
-		*(ushort*)((nint)self + 0 * 4 * 4) = 0;
+		*(ushort*)self = 0;
 		int hr = VariantCopy((tagVARIANT*)self, (tagVARIANT*)varSrc);
 		if (hr < 0)
 		{
-			*(ushort*)((nint)self + 0 * 4 * 4) = 10;
+			*(ushort*)self = 10;
 			*((int*)((nint)self + 8)) = hr;
 			ThrowOnFailedHResult(hr);
 		}
@@ -2919,7 +2919,7 @@ internal partial class Module1
 		int hr = VariantCopy((tagVARIANT*)self, pSrc);
 		if (hr < 0)
 		{
-			*(ushort*)((nint)self + 0 * 4 * 4) = 10;
+			*(ushort*)self = 10;
 			*((int*)((nint)self + 8)) = hr;
 			ThrowOnFailedHResult(hr);
 		}
@@ -3244,18 +3244,18 @@ internal partial class Module1
 
 	internal static unsafe CWTOPCsvrLock* InitServerLock(CWTOPCsvrLock* self)
 	{
-		*((int*)((nint)self + 0 * 4)) = 0;
-		*((int*)((nint)self + 2 * 4)) = 0;
+		*(int*)self = 0;
+		*((int*)self + 2) = 0;
 		return self;
 	}
 
 	internal static unsafe void AcquireServerLock(CWTOPCsvrLock* self, _RTL_CRITICAL_SECTION* cs, int* serverAccessCount)
 	{
 		EnterCriticalSection(cs);
-		*((int*)((nint)self + 0 * 4)) = (int)cs;
-		*((int*)((nint)self + 1 * 4)) = (int)serverAccessCount;
+		*(int*)self = (int)cs;
+		*((int*)self + 1) = (int)serverAccessCount;
 		InterlockedIncrement(serverAccessCount);
-		InterlockedIncrement((int*)((nint)self + 2 * 4));
+		InterlockedIncrement((int*)self + 2);
 	}
 
 	internal static unsafe int TryAcquireServerLock(CWTOPCsvrLock* self, _RTL_CRITICAL_SECTION* cs, int* serverAccessCount)
@@ -3263,23 +3263,23 @@ internal partial class Module1
 		int entered = TryEnterCriticalSection(cs);
 		if (entered != 0)
 		{
-			*((int*)((nint)self + 0 * 4)) = (int)cs;
-			*((int*)((nint)self + 1 * 4)) = (int)serverAccessCount;
+			*(int*)self = (int)cs;
+			*((int*)self + 1) = (int)serverAccessCount;
 			InterlockedIncrement(serverAccessCount);
-			InterlockedIncrement((int*)((nint)self + 2 * 4));
+			InterlockedIncrement((int*)self + 2);
 		}
 		return entered;
 	}
 
 	internal static unsafe void ReleaseServerLock(CWTOPCsvrLock* self)
 	{
-		if (*((int*)((nint)self + 0 * 4)) != 0)
+		if (*(int*)self != 0)
 		{
-			InterlockedDecrement(*(int**)((nint)self + 1 * 4));
-			CWTOPCsvrLock* depth = (CWTOPCsvrLock*)((nint)self + 2 * 4);
-			InterlockedDecrement((int*)depth);
+			InterlockedDecrement(*(int**)((int*)self + 1));
+			int* depth = (int*)self + 2;
+			InterlockedDecrement(depth);
 			int lpCriticalSection = *(int*)self;
-			if (*(int*)depth == 0)
+			if (*depth == 0)
 			{
 				*(int*)self = 0;
 			}
