@@ -2096,7 +2096,7 @@ internal partial class Module1
 			float threshold = 0f;
 			if (deadband > 0f)
 			{
-				threshold = (float)((double)(float)((double)itemEuHigh - (double)itemEuLow) * (double)deadband / 100.0);
+				threshold = (float)((itemEuHigh - itemEuLow) * (double)deadband / 100.0);
 			}
 			float lastValue;
 			float newValue;
@@ -2120,12 +2120,12 @@ internal partial class Module1
 				lastValue = *(byte*)((nint)lastReportedValue + 8);
 				newValue = *(byte*)((nint)pNewValue + 8);
 			}
-			float difference = (float)((double)newValue - (double)lastValue);
-			if ((double)difference < 0.0)
+			float difference = newValue - lastValue;
+			if (difference < 0.0)
 			{
 				difference *= -1f;
 			}
-			if ((double)difference > (double)threshold)
+			if (difference > threshold)
 			{
 				return 1;
 			}
@@ -2146,7 +2146,7 @@ internal partial class Module1
 			float threshold = 0f;
 			if (deadband > 0f)
 			{
-				threshold = (float)((double)(float)((double)itemEuHigh - (double)itemEuLow) * (double)deadband / 100.0);
+				threshold = (float)((itemEuHigh - itemEuLow) * (double)deadband / 100.0);
 			}
 			long lastValue;
 			long newValue;
@@ -2161,11 +2161,11 @@ internal partial class Module1
 				newValue = (uint)(*(int*)((nint)pNewValue + 8));
 			}
 			float difference = newValue - lastValue;
-			if ((double)difference < 0.0)
+			if (difference < 0.0)
 			{
 				difference *= -1f;
 			}
-			if ((double)difference > (double)threshold)
+			if (difference > threshold)
 			{
 				return 1;
 			}
@@ -2185,7 +2185,7 @@ internal partial class Module1
 			double threshold = 0.0;
 			if (deadband > 0f)
 			{
-				threshold = (double)(float)((double)itemEuHigh - (double)itemEuLow) * (double)deadband / 100.0;
+				threshold = (itemEuHigh - itemEuLow) * (double)deadband / 100.0;
 			}
 			double difference = *(double*)((nint)pNewValue + 8) - *(double*)((nint)lastReportedValue + 8);
 			if (difference < 0.0)
