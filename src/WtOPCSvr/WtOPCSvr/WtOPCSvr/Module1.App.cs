@@ -26,7 +26,7 @@ internal partial class Module1
 		ConstructApp((CWinApp*)app, null);
 		*((int*)app + 41) = 2048;
 		*((sbyte*)app + 236) = 46;
-		*((int*)app + 77) = 1;
+		*((int*)app + 77) = (int)tagOPCSERVERSTATE.OPC_STATUS_RUNNING;
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
 		CloneString((ATL.CStringT*)((nint)app + 296));
 		CreateObjectArray((CObArray*)((nint)app + 644));
