@@ -86,7 +86,7 @@ int AfxIsValidAddress(void *p, uint32_t size, int writable) { return p != NULL; 
 /* MFC objects: CString is one slot; CObArray is {vtbl, pData, nSize, nMaxSize, nGrowBy}. */
 static const char *cstring_text(void *s) { return FIELD(s, 0) ? PTR(FIELD(s, 0)) : ""; }
 
-void *CloneString(void *s)
+void *CreateString(void *s)
 {
 	FIELD(s, 0) = SLOT(arena_strdup(""));
 	return s;

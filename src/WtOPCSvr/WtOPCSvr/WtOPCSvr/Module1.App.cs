@@ -28,7 +28,7 @@ internal partial class Module1
 		*((sbyte*)app + 236) = 46;
 		*((int*)app + 77) = (int)tagOPCSERVERSTATE.OPC_STATUS_RUNNING;
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)((nint)app + 248));
-		CloneString((ATL.CStringT*)((nint)app + 296));
+		CreateString((ATL.CStringT*)((nint)app + 296));
 		CreateObjectArray((CObArray*)((nint)app + 644));
 		CreateObjectArray((CObArray*)((nint)app + 664));
 		return app;

@@ -18,7 +18,7 @@ internal partial class Module1
 		CWTOPCsvrApp* app = GetServerApp(server);
 		COPCGroup* group = (COPCGroup*)AllocateMemory(420u);
 		*((int*)group + 1) = (int)server;
-		CloneString((ATL.CStringT*)((nint)group + 8));
+		CreateString((ATL.CStringT*)((nint)group + 8));
 		AssignFromWideString((ATL.CStringT*)((nint)group + 8), szName);
 		*((int*)group + 4) = (int)hClientGroup;
 		*((int*)group + 14) = bActive;
@@ -211,8 +211,8 @@ internal partial class Module1
 			COPCItem* item = (COPCItem*)AllocateMemory(120u);
 			VariantInit((tagVARIANT*)((nint)item + 48));
 			VariantInit((tagVARIANT*)((nint)item + 64));
-			CloneString((ATL.CStringT*)((nint)item + 12));
-			CloneString((ATL.CStringT*)((nint)item + 16));
+			CreateString((ATL.CStringT*)((nint)item + 12));
+			CreateString((ATL.CStringT*)((nint)item + 16));
 			AssignFromWideString((ATL.CStringT*)((nint)item + 12), (char*)definition[1]);
 			AssignFromWideString((ATL.CStringT*)((nint)item + 16), (char*)definition[0]);
 			CProcessTag* tag = FindTagByName(app, GetCharBuffer((ATL.CSimpleStringT*)((nint)item + 12)));

@@ -40,8 +40,8 @@ internal partial class Module1
 		*((int*)server + 3) = (int)CreateInterfaceObject(server, 8u);
 		*((int*)server + 4) = (int)CreateInterfaceObject(server, 8u);
 		*((int*)server + 5) = (int)CreateInterfaceObject(server, 8u);
-		CloneString((ATL.CStringT*)((nint)server + 24));
-		CloneString((ATL.CStringT*)((nint)server + 28));
+		CreateString((ATL.CStringT*)((nint)server + 24));
+		CreateString((ATL.CStringT*)((nint)server + 28));
 		CIOPCSvrConnectionContainer* container = (CIOPCSvrConnectionContainer*)CreateInterfaceObject(server, 12u);
 		*((int*)container + 2) = (int)CreateInterfaceObject(server, 12u);
 		*((int*)server + 28) = (int)container;

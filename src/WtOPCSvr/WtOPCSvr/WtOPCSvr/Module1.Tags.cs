@@ -4,7 +4,7 @@ internal partial class Module1
 	{
 		CWTOPCsvrApp* app = TheApp;
 		CProcessTag* tag = (CProcessTag*)AllocateMemory(208u);
-		CloneString((ATL.CStringT*)((nint)tag + 4));
+		CreateString((ATL.CStringT*)((nint)tag + 4));
 		AssignFromAnsiString((ATL.CStringT*)((nint)tag + 4), Name);
 		VariantInit((tagVARIANT*)((nint)tag + 64));
 		VariantCopy((tagVARIANT*)((nint)tag + 64), &Value);

@@ -59,7 +59,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.CStringT* CloneString(ATL.CStringT* p0);
+	public static extern unsafe ATL.CStringT* CreateString(ATL.CStringT* p0);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -118,12 +118,12 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.CStringT* CloneStringFrom(ATL.CStringT* p0, ATL.CStringT* p1);
+	public static extern unsafe ATL.CStringT* CreateStringFrom(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.CStringT* CloneStringFromAnsi(ATL.CStringT* p0, sbyte* p1);
+	public static extern unsafe ATL.CStringT* CreateStringFromAnsi(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -158,7 +158,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.CStringT* CloneStringWithManager(ATL.CStringT* p0, ATL.IAtlStringMgr* p1);
+	public static extern unsafe ATL.CStringT* CreateStringWithManager(ATL.CStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -168,7 +168,7 @@ internal partial class Module1
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.CStringT* CloneStringFromWide(ATL.CStringT* p0, char* p1);
+	public static extern unsafe ATL.CStringT* CreateStringFromWide(ATL.CStringT* p0, char* p1);
 
 	[DllImport("WinHost", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -2940,7 +2940,7 @@ internal partial class Module1
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static unsafe CArchive* AssignArchive(CArchive* self, CArchive* arSrc)
 	{
-		CloneString((ATL.CStringT*)((nint)self + 20));
+		CreateString((ATL.CStringT*)((nint)self + 20));
 		return self;
 	}
 
